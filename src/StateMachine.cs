@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public abstract class StateMachine : VariableExtension {
+	public GameObject defaultState;
+	GameObject currentState;
+
+	public GameObject CurrentState {
+		get{ return currentState; }
+		// Every assignment sends OnExit to previousState and OnEnter to the new value, even when
+		// it is the same object.
+		set {
+			currentState = value;
+			StartCurrentState();
+		}
+	}
+
+	virtual public void start() {
+		CurrentState = defaultState;
+	}
+
+	virtual public void ChangeState(GameObject stateName) {
+		// Must be set before assigning CurrentState, since the setter sends previousState its
+		// OnExit.
+		previousState = CurrentState;
+		CurrentState = stateName;
+		SendEnvironmentInfo.newAIState = true;
+	}
+
+	public void ReturnToPreviousState() {
+		var temp = CurrentState;
+		CurrentState = previousState;
+		previousState = temp;
+	}
+
+	public void StartCurrentState() {
+		if(previousState != null) {
+			MessageDispatcher.DispatchMessage(previousState, ETypes.GeneralMessage.OnExit);
+		}
+
+		MessageDispatcher.DispatchMessage(currentState, ETypes.GeneralMessage.OnEnter);
+	}
+
+	public GameObject previousState;
+	public float moodChangeDelay;
+}

@@ -1,0 +1,13 @@
+// Stand-in for the Unity engine (UnityEngine): Debug. Log lines go to standard output; drawing does nothing.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) => Console.WriteLine(message ?? "Null");
+        public static void LogWarning(object message) => Log(message);
+        public static void LogError(object message) => Log(message);
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+    }
+}

@@ -32,7 +32,8 @@ namespace UnityEngine
         /// <summary>Seconds into the clip (0 when not playing).</summary>
         public float time => isPlaying ? (loop ? (Time.time - startTime) % clip.length : Time.time - startTime) : 0f;
 
-        // playOnAwake: plays when the object becomes active (core calls OnEnable on enabled behaviours).
+        // playOnAwake: plays when it becomes active and enabled; turning it or its object off stops it.
         void OnEnable() { if (playOnAwake && clip != null) Play(); }
+        void OnDisable() { playing = false; }
     }
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<(Object obj, double time)> pendingDestroy = new List<(Object, double)>();
-        internal static string activeScene = "", pendingScene;
+        internal static string pendingScene;
         static bool inFrame, atEndOfFrame;
         static int deferAwake;   // > 0 while a scene is built or a clone is put together
 
@@ -45,20 +45,12 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in t.GetCustomAttributes(typeof(RequireComponent), true))
                 if (req.requiredType != null && !go.components.Any(c => req.requiredType.IsInstanceOfType(c)))
-                    AddComponent(go, Concrete(req.requiredType));
+                    AddComponent(go, req.requiredType);
             var comp = (Component)Activator.CreateInstance(t, true);
             Attach(go, comp);
             FillDefaults(comp, 0);
             if (comp is Behaviour b) RefreshBehaviour(b);
             return comp;
-        }
-
-        // An abstract required type (e.g. Collider) gets its Box* kind, or else its first concrete kind.
-        static Type Concrete(Type t)
-        {
-            if (!t.IsAbstract) return t;
-            var kinds = t.Assembly.GetTypes().Where(k => t.IsAssignableFrom(k) && !k.IsAbstract).OrderBy(k => k.Name).ToList();
-            return kinds.FirstOrDefault(k => k.Name == "Box" + t.Name) ?? kinds.First();
         }
 
         /// <summary>Brings the behaviours of this object and its children in line with their state:
@@ -305,7 +297,6 @@ namespace UnityEngine
             }
             foreach (var go in objects.Where(g => g.InScene && g.transform.parent == null && !g.dontDestroyOnLoad).ToList()) DestroyNow(go);
             pendingDestroy.RemoveAll(p => p.obj.destroyed);
-            activeScene = name;
             deferAwake++;
             try { build(); }
             finally { deferAwake--; }
@@ -320,7 +311,7 @@ namespace UnityEngine
             foreach (var go in objects) go.destroyed = true;
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
             scenes.Clear(); Resources.assets.Clear();
-            pendingScene = null; activeScene = "";
+            pendingScene = null;
             Time.timeD = 0; Time.frameCount = 0; Time.timeScale = 1f;
             Input.SetHeld(new KeyCode[0]); Input.NewFrame(); Input.NewFrame();
             EngineHost.Exceptions.Clear();
@@ -388,13 +379,13 @@ namespace UnityEngine
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Assembly stubs = typeof(Object).Assembly;
 
-        // MonoBehaviours: serialized fields only. Engine components: every field (their state is plain fields).
+        // MonoBehaviours: serialized fields only. Engine components: every field but [NonSerialized] runtime state.
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             bool script = from is MonoBehaviour;
             if (from is Behaviour b) ((Behaviour)to).isEnabled = b.isEnabled;
             foreach (var f in OwnFields(from.GetType()))
-                if (!script || IsSerialized(f)) f.SetValue(to, CopyValue(f.GetValue(from), map, script, 0));
+                if (script ? IsSerialized(f) : (f.Attributes & FieldAttributes.NotSerialized) == 0) f.SetValue(to, CopyValue(f.GetValue(from), map, script, 0));
         }
 
         static IEnumerable<FieldInfo> OwnFields(Type type)

@@ -25,6 +25,7 @@ public static partial class Game
 		Buildings = new[] { EnvObject("BasicBuilding", "envScatter", true, true), EnvObject("TowerBuilding", "unstable", true, false), EnvObject("Monolith", "massive", false, false) };
 		DecorationBox = Decorations();
 		Animals = new[] { EnvObject("Camel", "envScatter", false, false), EnvObject("Lizard", "unstable", false, false) };
+		Animals[1].GetComponent<EnvironmentAsset>().scaleUpFromNothing = true;
 		foreach (ETypes.EmotionState s in new[] { ETypes.EmotionState.baffled, ETypes.EmotionState.bored, ETypes.EmotionState.confused, ETypes.EmotionState.curious,
 			ETypes.EmotionState.delighted, ETypes.EmotionState.fulfilled, ETypes.EmotionState.hell, ETypes.EmotionState.hypnotized, ETypes.EmotionState.impatient,
 			ETypes.EmotionState.interested, ETypes.EmotionState.intrigued, ETypes.EmotionState.itchy, ETypes.EmotionState.mesmerized, ETypes.EmotionState.mindful,
@@ -69,6 +70,7 @@ public static partial class Game
 
 		GameObject look = Box("LookUpDetector", p.transform, new Vector3(0, 6, 0), new Vector3(6, 0.5f, 6));
 		look.SetActive(false);
+		look.GetComponent<BoxCollider>().isTrigger = true;
 		Add<SkyDetection>(look, s => s.skyObjects = new[] { Obj("SkyObject0", look.transform, active: false), Obj("SkyObject1", look.transform, active: false) });
 
 		GameObject sounds = Obj("PlayerSoundsNetworked", p.transform);
@@ -88,7 +90,7 @@ public static partial class Game
 			Set(s, "leftHandPlane", left[0]); Set(s, "rightHandPlane", right[0]);
 			Set(s, "LeftHandGrab", left[2].GetChild(0).gameObject); Set(s, "RightHandGrab", right[2].GetChild(0).gameObject);
 			s.HANDMOVE_HOR = new VariableExtension.Range(-0.5f, 0.5f); s.HANDMOVE_VER = new VariableExtension.Range(-0.5f, 0.5f);
-			s.height = 0; s.playerAnimate = model; s.headlessAnimate = headless;
+			s.height = 0; s.moveSpeed = 2; s.playerAnimate = model; s.headlessAnimate = headless;
 			s.keyboardDiagram = Tex("keyboardDiagram"); s.PCDiagramNormalMode = Tex("PCDiagramNormalMode"); s.PCDiagramInterior = Tex("PCDiagramInterior");
 			s.cameraPos = cameraPos; s.cameraPosVR = cameraPosVR; s.turnBodyAmt = new VariableExtension.Range(20, 40);
 			Set(s, "ikcontroller", Add<IKControl>(p)); Set(s, "plantMaskOculus", Tex("plantMaskOculus")); Set(s, "sandHapticsClip", Clip("sandHaptics"));
@@ -144,7 +146,7 @@ public static partial class Game
 			Set(e, "model", model);
 		});
 		if (!building) return o;
-		Set(ea, "destroyOnIdleTimerEnd", true);
+		Set(ea, "destroyOnIdleTimerEnd", !interior);	// exhibition mode clears the towers after idling; the enterable buildings stay
 		Set(ea, "adjustRotationToFaceCenter", true);
 		if (!interior) return o;
 		ea.myCamPos = Obj("CamPos", o.transform, pos: new Vector3(0, 1.5f, 2.5f));
@@ -153,7 +155,9 @@ public static partial class Game
 		Add<CheckSeePlayer>(Obj("SeeCheck", o.transform, pos: new Vector3(0, 2, 0)));
 		GameObject inside = Obj("Interior", o.transform);
 		Audio(inside, Clip(name + "Interior", 10), true);
-		GameObject[] Spots(string spot, int n) => Many(n, i => Obj(spot + i, inside.transform, pos: new Vector3(-1.5f + i, 0.2f, 1.5f)));
+		// The 13 spots stand around the walls, the exit (behind the camera spot) left free.
+		int k = 0;
+		GameObject[] Spots(string spot, int n) => Many(n, i => Obj(spot + i, inside.transform, pos: Quaternion.Euler(0, -135 + 22.5f * k++, 0) * new Vector3(0, 0.2f, 1.4f)));
 		Interiors.InteriorDecorations d = new Interiors.InteriorDecorations
 		{
 			largeCornerSpots = Spots("LargeCornerSpot", 2), toolSpots = Spots("ToolSpot", 2), utensilSpots = Spots("UtensilSpot", 2), medSpots = Spots("MedSpot", 2),
@@ -188,6 +192,7 @@ public static partial class Game
 		Add<EnvironmentAsset>(o, e => { e.isInteriorObject = true; Set(e, "animatedMaterial", false); e.staticMeshRenderer = r; e.enabled = false; e.myData.size = new VariableExtension.Range(1, 1); });
 		Add<InteriorObject>(o, i => i.myMeshRenderers = new[] { r });
 		Add<InteriorObjectCollider>(o);
+		if (name == "Idol") { GameObject cover = Obj("CensorCover", o.transform, pos: new Vector3(0, 0.1f, 0.25f)); Quad(cover, "censorCover"); Add<CensorSpot>(cover); }
 		return o;
 	}
 

@@ -54,6 +54,7 @@ public static partial class Game
 		BuildDrawing();
 
 		Add<PartRepository>(Obj("PartRepository"));
+		Add<CensorSpot>(Obj("CensorSpot", pos: Centre + new Vector3(0, 0, 30)));
 		Add<AudioCollection>(Obj("PlayerEatsEnvObject"), a => { a.clips = Clips("eat", 3); Audio(a.gameObject); });
 		Add<InteriorRepository>(Obj("InteriorDecorationRepository"), r => r.interiorDecorationBox = DecorationBox);
 		GameObject noise = Obj("WhiteNoise");
@@ -73,7 +74,7 @@ public static partial class Game
 
 	static void BuildFrogHole(Transform playerCam)
 	{
-		GameObject holder = Obj("FrogHole-der", pos: Centre + new Vector3(0, -10, 0));
+		GameObject holder = Obj("FrogHole-der");
 		GameObject hole = Box("FrogHole", holder.transform, Vector3.zero, new Vector3(4, 4, 4));
 		GameObject model = Obj("FrogHoleModel", hole.transform);
 		SkinnedMeshRenderer skin = Add<SkinnedMeshRenderer>(model, r => r.materials = new[] { Mat("frogHole") });
@@ -85,7 +86,7 @@ public static partial class Game
 			Set(f, "anim", anim); Set(f, "myClip", new AnimationClip { name = "frogHoleOpen", length = 2f });
 			Set(f, "myAudioSource", Audio(hole, Clip("frogHoleOpen", 2f))); Set(f, "myModel", model); Set(f, "myEnvironmentAsset", ea);
 		});
-		GameObject sc = Obj("ScotomaCam");
+		GameObject sc = Obj("ScotomaCam", playerCam);
 		Add<Camera>(sc);
 		Add<Scotoma>(sc, s => { s.scotoma = Obj("Scotoma", sc.transform, pos: new Vector3(0, 0, 1)).transform; s.frogHole = hole; });
 	}
@@ -116,7 +117,7 @@ public static partial class Game
 		AudioCollection grab = Add<AudioCollection>(Obj("GrabSounds", h.transform), a => { a.clips = Clips("grab", 3, 0.5f); Audio(a.gameObject); });
 		Add<EnvObjCamActions>(h, a =>
 		{
-			a.myCam = camera; a.myAudio = Audio(h); a.myParticles = Obj("EnvObjCamParticles", h.transform);
+			a.myCam = camera; a.myAudio = Audio(h, playOnAwake: true); a.myParticles = Obj("EnvObjCamParticles", h.transform);
 			Set(a, "postProcessingBehavior", pp); Set(a, "myChild", child.transform); Set(a, "characterController", cc);
 			Set(a, "cursor", cursor); Set(a, "cursorObj", cursorObj); Set(a, "grabSounds", grab);
 		});

@@ -28,6 +28,7 @@ public class GenerateTerrain : MonoBehaviour {
 	public float maxHeight = 0.2f;
 	public int tileSize = 7;				// vertices along one side of a tile
 	public float spawnRadius = 6f;			// players spawn within this distance of the centre, objects outside it
+	public float objectRadius = 12f;		// and objects within this one, in the players' gaze
 	public int buildingCount = 6;
 	public int animalCount = 3;
 
@@ -92,6 +93,11 @@ public class GenerateTerrain : MonoBehaviour {
 
 	public int TileOfVertex(int vertex) {
 		return (vertex / xSize / tileSize) * TilesAlong(xSize) + (vertex % xSize) / tileSize;
+	}
+
+	public bool InObjectArea(int vertex) {
+		float distance = new Vector2(vertices[vertex].x - centerX, vertices[vertex].z - centerZ).magnitude;
+		return distance > spawnRadius && distance <= objectRadius;
 	}
 
 	public bool InSpawnArea(int vertex) {

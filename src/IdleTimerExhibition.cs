@@ -16,6 +16,10 @@ public class IdleTimerExhibition : MonoBehaviour {
 		lastReset = Time.time;
 	}
 
+	void Start() {
+		ResetIdleTimer();
+	}
+
 	void Update() {
 		if(Time.time - lastReset < idleTime) {
 			return;

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Places environment objects (buildings and animals) on terrain vertices outside the players' spawn
-/// area, and files each under the tile it stands on.
+/// Places environment objects (buildings and animals) on terrain vertices around the players' spawn
+/// area (GenerateTerrain.InObjectArea), and files each under the tile it stands on.
 /// </summary>
 public class RandomObjectDistribution : MonoBehaviour {
 
@@ -30,7 +30,7 @@ public class RandomObjectDistribution : MonoBehaviour {
 		int vertex;
 		do {
 			vertex = Random.Range(0, GenerateTerrain.vertices.Length);
-		} while(terrain.InSpawnArea(vertex));
+		} while(!terrain.InObjectArea(vertex));
 
 		GameObject newObject = Instantiate(prefabs[choice], GenerateTerrain.vertices[vertex], Quaternion.identity);
 		int tile = terrain.TileOfVertex(vertex);

@@ -21,6 +21,8 @@ namespace UnityEngine
     public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        /// <summary>A trigger is hit by rays but neither stops bodies nor the character controller.</summary>
+        public bool isTrigger;
 
         /// <summary>The box in local units before scaling: a unit cube unless a subclass says otherwise.</summary>
         internal virtual void LocalBox(out Vector3 center, out Vector3 size) { center = Vector3.zero; size = Vector3.one; }
@@ -122,7 +124,7 @@ namespace UnityEngine
         public void Move(Vector3 motion)
         {
             if (!enabled || !gameObject.activeInHierarchy) return;
-            List<Collider> others = Physics.Colliders().Where(c => c != this).ToList();
+            List<Collider> others = Physics.Colliders().Where(c => c != this && !c.isTrigger).ToList();
             HashSet<Collider> hitNow = new HashSet<Collider>();
             for (int axis = 0; axis < 3; axis++)
             {
@@ -153,7 +155,7 @@ namespace UnityEngine
         {
             Rigidbody[] bodies = Object.FindObjectsOfType<Rigidbody>();
             if (bodies.Length == 0) return;
-            List<Collider> all = Colliders().ToList();
+            List<Collider> all = Colliders().Where(c => !c.isTrigger).ToList();
             foreach (Rigidbody rb in bodies)
             {
                 if (rb == null || rb.resting || rb.isKinematic || !rb.gameObject.activeInHierarchy) continue;

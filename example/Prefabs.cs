@@ -74,7 +74,8 @@ public static partial class Game
 		Add<SkyDetection>(look, s => s.skyObjects = new[] { Obj("SkyObject0", look.transform, active: false), Obj("SkyObject1", look.transform, active: false) });
 
 		GameObject sounds = Obj("PlayerSoundsNetworked", p.transform);
-		AudioCall Call(string name, float length) => Add<AudioCall>(Obj(name, sounds.transform), c => { c.clips = Clips(name, 3, length); Audio(c.gameObject); });
+		// Each networked sound has its own PhotonView, so its RPC reaches its AudioCall.
+		AudioCall Call(string name, float length) { GameObject o = Obj(name, sounds.transform); Add<PhotonView>(o); return Add<AudioCall>(o, c => { c.clips = Clips(name, 3, length); Audio(o); }); }
 		PlayerScript.NetworkedSounds ns = new PlayerScript.NetworkedSounds { raspberries = Call("Raspberries", 1.5f), breakWindWait = new VariableExtension.Range(5, 10), breatheIn = Call("BreatheIn", 3), breatheOut = Call("BreatheOut", 3), scootch = Call("Scootch", 0.5f) };
 
 		GameObject head = Obj("AbovePlayerHead", p.transform, pos: new Vector3(0, 2.5f, 0));
@@ -100,6 +101,7 @@ public static partial class Game
 		});
 		Add<UpdateName>(p);
 		Add<NetTransformLerp>(p, n => Set(n, "syncName", true));
+		ControlParts(p);
 	}
 
 	static void BuildGazeEffects(GameObject p, MutualGaze gaze)
@@ -201,7 +203,8 @@ public static partial class Game
 	{
 		GameObject o = EngineHost.CreatePrefab(name);
 		Add<PhotonView>(o);
-		Add<BoxCollider>(o, b => b.size = new Vector3(1, 1, 1));
+		// It stands on the ground between the players, up through their eye height while it shrinks.
+		Add<BoxCollider>(o, b => { b.center = new Vector3(0, 1.5f, 0); b.size = new Vector3(1, 3, 1); });
 		MeshRenderer r = Quad(o, name);
 		Add<EnvironmentAsset>(o, e => { Set(e, "animatedMaterial", false); e.staticMeshRenderer = r; e.myData.size = new VariableExtension.Range(2, 2); e.myData.proportional = new VariableExtension.VecBool { x = true, y = true, z = true }; });
 		AudioCall call = Add<AudioCall>(o, c => c.clips = Clips(name, 2, 2));

@@ -1,10 +1,11 @@
 // The console host: loads scene "proto" and runs frames, turning typed lines into held keys.
-// Commands: hold K.., release K.., tap K.., wait SECONDS, where NAME.., drop (DropMessage), noise I INTENSITY (WhiteNoise), quit.
+// Commands: hold K.., release K.., tap K.., wait SECONDS, where NAME.., state, drop (DropMessage), noise I INTENSITY (WhiteNoise), restart (the restart scene; then any key reloads "proto"), quit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -62,6 +63,7 @@ public static class Program
 				EngineHost.Frame();
 				held.ExceptWith(keys);
 				EngineHost.SetHeldKeys(held);
+				EngineHost.Frame();	// the frame in which the keys come up (GetKeyUp)
 				return true;
 			case "wait":
 				// In real time, as a player waits: the other players and the room server keep theirs.
@@ -79,8 +81,16 @@ public static class Program
 				for (int i = 1; i < w.Length; i++)
 				{
 					GameObject go = GameObject.Find(w[i]);
-					Console.WriteLine(go == null ? w[i] + ": not found" : w[i] + ": at " + go.transform.position + (go.activeSelf ? "" : " (inactive)"));
+					Console.WriteLine(go == null ? w[i] + ": not found" : w[i] + ": at " + go.transform.position + " facing " + go.transform.eulerAngles.y.ToString("0") + (go.activeSelf ? "" : " (inactive)"));
 				}
+				return true;
+			case "state":
+				Console.WriteLine(State());
+				return true;
+			case "restart":
+				// As a fresh launch into the restart scene: this client leaves the room first (tests/Play.Start does the same).
+				PhotonNetwork.Shutdown();
+				SceneManager.LoadScene("restart");
 				return true;
 			case "drop":
 				GameObject.Find("EnvObjCamHolder").GetComponent<DropMessage>().DropMyMessage();
@@ -93,5 +103,22 @@ public static class Program
 				return true;
 		}
 		return false;
+	}
+
+	/// <summary>One line for the `state` command: the local player, the mood, the gaze, a checksum of the terrain's vertices and the shared (Mutual*) objects.</summary>
+	public static string State()
+	{
+		GameObject p = GameManager.localPlayer;
+		GameObject grid = GameObject.Find("ProceduralGrid");
+		uint hash = 2166136261;
+		foreach (Vector3 v in GenerateTerrain.vertices ?? new Vector3[0])
+			foreach (float f in new[] { v.x, v.y, v.z }) hash = (hash ^ (uint)BitConverter.SingleToInt32Bits(f)) * 16777619;
+		string line = "state: " + (p == null ? "no player" : p.name + " mood " + grid.GetComponent<EnvironmentAI>().CurrentState.name + " gaze " + p.GetComponent<MutualGaze>().gazeState) + " terrain " + hash.ToString("X8");
+		// What the player's gaze ray hits (inside a building: the interior object in view).
+		if (p != null) line += EnvObjCamActions.playerInsideBuilding ? " inside, sees " + (GameObject.Find("EnvObjCamHolder").GetComponent<EnvObjCamActions>().hits?.Select(h => h.collider.gameObject).FirstOrDefault(g => g.CompareTag("interiorObject"))?.name ?? "nothing")
+			: " sees " + (p.GetComponent<PlayerScript>().hit.collider?.name ?? "nothing");
+		foreach (string tag in new[] { "gazeCreation", "gazeCreationRemote" })
+			foreach (GameObject o in GameObject.FindGameObjectsWithTag(tag)) line += " " + o.name + "(" + tag + ")";
+		return line;
 	}
 }

@@ -60,6 +60,8 @@ public static partial class Game
 		GameObject noise = Obj("WhiteNoise");
 		Add<WhiteNoise>(noise, w => w.myNoises = Clips("whiteNoise", 3, 10));
 		Add<MultiplayerScript>(Obj("Multiplayer"));
+		BuildControls();
+		BuildMoodLog();
 		BuildMore();
 	}
 

@@ -85,6 +85,7 @@ public class EnvironmentAI : StateMachine, IMessageable
 	float breathHeldTime;
 
 	GameObject cursor;
+	GameObject drawingFeedback;
 
     #region Drawing Emotions
 
@@ -205,6 +206,7 @@ public class EnvironmentAI : StateMachine, IMessageable
 		while(GameObject.Find("DrawingFeedbackHolder") == null){
 			yield return new WaitForSeconds (0.5f);
 		}
+		drawingFeedback = GameObject.Find("DrawingFeedbackHolder");
 		yield return null;
 	}
 
@@ -221,6 +223,9 @@ public class EnvironmentAI : StateMachine, IMessageable
 		// lets the same telegram type carry both plain actions and finished drawings.
 		if(telegram.lastDrawing.endTime > 0){
 			ProcessDrawingJudgments(telegram.lastDrawing);
+			drawingFeedback.SetActive(true);
+			MessageDispatcher.DispatchMessage(drawingFeedback, telegram);
+			drawingFeedback.SendMessage("GiveFeedback");
 		}
 
 		// Only real player actions count toward the interest and overstimulation windows and are

@@ -89,6 +89,7 @@ public class MutualInstantiatedObject : VariableExtension
         {
             // Frees the partner for new gazes before the object is removed over the network.
             localPlayer.GetComponent<MutualGaze>().RemovePlayerFromGazeList(remotePlayer);
+            remotePlayer.GetComponent<MutualGaze>().RemovePlayerFromGazeList(localPlayer);
         }
         StopAllCoroutines();
         GameObject.Find("PlayerEatsEnvObject").GetComponent<AudioCollection>().RandomizeClip();

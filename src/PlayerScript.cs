@@ -127,6 +127,7 @@ public class PlayerScript : VariableExtension {
 	bool isShowingTouchInstructions;
 	[SerializeField] MutualGaze myGaze;
 
+	DrawingObserver talker;
 	bool isIdleChecking;
 	IdleTimerExhibition timerExhibition;
 	GameObject frogHolder;
@@ -208,7 +209,7 @@ public class PlayerScript : VariableExtension {
 			leftHand.gameObject.name = "LeftHandControlMine";
 			rightHand.gameObject.name = "RightHandControlMine";
 	
-			DrawingObserver talker = GameObject.Find("DrawingObserver").GetComponent<DrawingObserver>();
+			talker = GameObject.Find("DrawingObserver").GetComponent<DrawingObserver>();
 			talker.leftHand = this.leftHand;
 			talker.rightHand = this.rightHand;
 
@@ -774,11 +775,13 @@ public class PlayerScript : VariableExtension {
 				if(!RiftManager.isOculusRift || (!Input.GetKey(XBox360.LeftBumper) && !Input.GetKey(XBox360.RightBumper))){
 					
 					if(Input.GetAxis(XBox360.LeftTrigger) > 0.5f || Input.GetKey(KeyCode.LeftShift) || Input.GetKey(XBox360.LeftTriggerButton)){
+						if(!playerAnimate.leftHandClose) MessageDispatcher.DispatchMessage(environmentAI, new MessageDispatcher.Telegram { playerAction = ETypes.PlayerAction.fistSqueezeLeft });
 						playerAnimate.leftHandClose = true;
 						headlessAnimate.leftHandClose = true;
 						idle = false;
 					}
 					else if(Input.GetAxis(XBox360.LeftTrigger) < 0.5f || Input.GetKeyUp(KeyCode.LeftShift) || Input.GetKeyUp(XBox360.LeftTriggerButton)){
+						if(playerAnimate.leftHandClose) MessageDispatcher.DispatchMessage(environmentAI, new MessageDispatcher.Telegram { playerAction = ETypes.PlayerAction.fistOpenLeft });
 						playerAnimate.leftHandClose = false;
 						headlessAnimate.leftHandClose = false;
 					}
@@ -786,11 +789,13 @@ public class PlayerScript : VariableExtension {
 					RightHandGrab.GetComponent<HandScript>();
 
 					if(Input.GetAxis(XBox360.RightTrigger) > 0.5f || Input.GetKey(KeyCode.RightShift) || Input.GetKey(XBox360.RightTriggerButton)){
+						if(!playerAnimate.rightHandClose) MessageDispatcher.DispatchMessage(environmentAI, new MessageDispatcher.Telegram { playerAction = ETypes.PlayerAction.fistSqueezeRight });
 						playerAnimate.rightHandClose = true;
 						headlessAnimate.rightHandClose = true;
 						idle = false;
 					}
 					else if(Input.GetAxis(XBox360.RightTrigger) < 0.5f || Input.GetKeyUp(KeyCode.RightShift) || Input.GetKeyUp(XBox360.RightTriggerButton)){
+						if(playerAnimate.rightHandClose) MessageDispatcher.DispatchMessage(environmentAI, new MessageDispatcher.Telegram { playerAction = ETypes.PlayerAction.fistOpenRight });
 						playerAnimate.rightHandClose = false;
 						headlessAnimate.rightHandClose = false;
 					}
@@ -827,6 +832,8 @@ public class PlayerScript : VariableExtension {
 				BreatheOut();
 			
 		}
+		talker.IsDrawingLeft = playerAnimate.leftHandClose;
+		talker.IsDrawingRight = playerAnimate.rightHandClose;
 
 		if(EnvironmentAI.currentAIEmotions != ETypes.EmotionState.transcendent || FrogHole.frogHoleEnterable){
 

@@ -26,6 +26,7 @@ public static class Play
 	{
 		PhotonNetwork.Shutdown();
 		EngineHost.Reset();
+		UnityEngine.Random.InitState(1);	// the same world in every test, whatever ran before
 		EngineHost.Exceptions.Clear();
 		Game.DebugTextFile = debugTextFile; Game.ExhibitionMode = exhibitionMode; Game.Censored = censored;
 		Game.Register();

@@ -158,6 +158,7 @@ namespace UnityEngine
             }
             invokes.RemoveAll(i => i.cancelled);
             foreach (var mb in behaviours.ToList()) if (mb.live) Call(mb, "OnGUI", null);
+            GUI.EndFrame();
             atEndOfFrame = true;
             foreach (var c in coroutines.ToList())
                 if (!c.done && c.atEndOfFrame && Time.frameCount >= c.frame) Step(c);
@@ -314,6 +315,7 @@ namespace UnityEngine
             pendingScene = null;
             Time.timeD = 0; Time.frameCount = 0; Time.timeScale = 1f;
             Input.SetHeld(new KeyCode[0]); Input.NewFrame(); Input.NewFrame();
+            GUI.EndFrame(); GUI.EndFrame();
             EngineHost.Exceptions.Clear();
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): renderers, materials, textures, cameras, particle
-// systems, quality settings, screen, GUI and gizmos. Nothing is drawn; the values are kept.
+// systems, quality settings, screen, GUI and gizmos. Nothing is drawn; the values are kept (GUI
+// keeps what was boxed last frame).
 using System;
 
 namespace UnityEngine
@@ -74,7 +75,18 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static void Box(Rect position, Texture image) { }
+        static System.Collections.Generic.List<Texture> shown = new System.Collections.Generic.List<Texture>(), boxed = new System.Collections.Generic.List<Texture>();
+        /// <summary>The textures boxed in the last frame's OnGUI (the screen, for the host and tests).</summary>
+        public static System.Collections.Generic.IReadOnlyList<Texture> Shown => shown;
+        /// <summary>Called by the frame loop after OnGUI: writes to standard output each texture that appears on or leaves the screen.</summary>
+        internal static void EndFrame()
+        {
+            foreach (Texture t in boxed) if (!shown.Contains(t)) Console.WriteLine("Screen shows " + t?.name);
+            foreach (Texture t in shown) if (!boxed.Contains(t)) Console.WriteLine("Screen hides " + t?.name);
+            shown = boxed;
+            boxed = new System.Collections.Generic.List<Texture>();
+        }
+        public static void Box(Rect position, Texture image) { boxed.Add(image); }
         public static void Box(Rect position, string text) { }
         public static void Label(Rect position, string text) { }
     }

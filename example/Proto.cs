@@ -184,8 +184,10 @@ public static partial class Game
 		Add<DrawingObserver>(Obj("DrawingObserver"), d =>
 		{
 			d.averageTimeSpent = new VariableExtension.Range(1, 4); d.averageTotalLineLength = new VariableExtension.Range(1, 4);
-			d.averageSpeed = new VariableExtension.Range(0.5f, 2); d.averageIndividualLineLength = new VariableExtension.Range(0.2f, 1);
-			d.averageCurviness = new VariableExtension.Range(0.3f, 1.5f); d.averageRepetitiveness = new VariableExtension.Range(0.5f, 2);
+			// Squared lengths per second: the right hand (2.5/s) draws slowly in strokes under 0.4, the left (5/s) fast over 0.6.
+			d.averageSpeed = new VariableExtension.Range(1, 3); d.averageIndividualLineLength = new VariableExtension.Range(0.2f, 1);
+			// Each direction counts at least once, so repetitiveness under 1.5 is "unique".
+			d.averageCurviness = new VariableExtension.Range(0.3f, 1.5f); d.averageRepetitiveness = new VariableExtension.Range(1.5f, 3);
 		});
 		GameObject fb = Obj("DrawingFeedbackHolder");
 		Add<DrawingFeedback>(fb, d =>
@@ -193,6 +195,7 @@ public static partial class Game
 			foreach (string f in new[] { "drawingLength", "timeLength", "curviness", "confidence", "repetitiveness", "size", "speed" })
 				Set(d, f, Frames(Obj("Feedback_" + f, fb.transform), "feedback_" + f, 3));
 		});
+		BuildDrawingLog();
 	}
 
 	/// <summary>The objects that the moods show (found by name in the states' Awake, so made before them).</summary>

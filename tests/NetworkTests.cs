@@ -23,7 +23,7 @@ public class NetworkTests : IDisposable
 		dir = Path.Combine(Path.GetTempPath(), "network-test-" + Environment.ProcessId);
 		Directory.CreateDirectory(Path.Combine(dir, "Assets", "Resources"));
 		File.Copy(Path.Combine(bin, "Assets", "Resources", "writing.xml"), Path.Combine(dir, "Assets", "Resources", "writing.xml"), true);
-		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(bin, "..", "..", "Example", Path.GetFileName(bin), "Example.dll"))
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(bin, "Example.dll"))
 		{ WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
 		info.Environment.Remove("BUILD_SETTINGS");
 		other = Process.Start(info);

@@ -46,11 +46,7 @@ public class PhotonPlayer
     public override string ToString() => $"#{ID:00}";
 }
 
-public struct PhotonMessageInfo
-{
-    public PhotonPlayer sender;
-    public double timestamp;
-}
+public struct PhotonMessageInfo { }
 
 public class PhotonStream
 {
@@ -348,7 +344,7 @@ public static class PhotonNetwork
                     foreach (UnityEngine.MonoBehaviour c in v.GetComponents<UnityEngine.MonoBehaviour>())
                         if (c != null && c.GetType().FullName == m.name && Serializer(c.GetType()) != null)
                         {
-                            Serializer(c.GetType()).Invoke(c, new object[] { new PhotonStream(false, PhotonMsg.Decode(m.vals)), Info(m.id) });
+                            Serializer(c.GetType()).Invoke(c, new object[] { new PhotonStream(false, PhotonMsg.Decode(m.vals)), new PhotonMessageInfo() });
                             break;
                         }
                     break;
@@ -357,7 +353,6 @@ public static class PhotonNetwork
         }
     }
 
-    static PhotonMessageInfo Info(int sender) => new PhotonMessageInfo { sender = Player(sender), timestamp = Time.time };
 
     static MethodInfo Serializer(Type t)
     {
@@ -378,7 +373,7 @@ public static class PhotonNetwork
                 MethodInfo mi = c == null ? null : Serializer(c.GetType());
                 if (mi == null) continue;
                 PhotonStream s = new PhotonStream(true, null);
-                mi.Invoke(c, new object[] { s, Info(player.ID) });
+                mi.Invoke(c, new object[] { s, new PhotonMessageInfo() });
                 if (s.Count > 0) Send(new PhotonMsg { t = "ser", id = player.ID, view = v.viewID, name = c.GetType().FullName, vals = PhotonMsg.Encode(s.Values) });
             }
         }

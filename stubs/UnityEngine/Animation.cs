@@ -21,9 +21,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => Values[name] = value;
         public void SetFloat(string name, float value) => Values[name] = value;
         public void SetInteger(string name, int value) => Values[name] = value;
-        public void SetTrigger(string name) => Values[name] = true;
         public bool GetBool(string name) => Values.TryGetValue(name, out object v) && v is bool b && b;
-        public float GetFloat(string name) => Values.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public int GetInteger(string name) => Values.TryGetValue(name, out object v) && v is int i ? i : 0;
     }
 }

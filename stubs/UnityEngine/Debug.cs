@@ -6,8 +6,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message ?? "Null");
-        public static void LogWarning(object message) => Log(message);
-        public static void LogError(object message) => Log(message);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 }

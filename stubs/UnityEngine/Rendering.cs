@@ -24,7 +24,6 @@ namespace UnityEngine
         [NonSerialized] bool instanced;
 
         public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set => mats = new[] { value }; }
-        public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
         /// <summary>A copy of the array; setting it assigns those materials.</summary>
         public Material[] materials { get => (Material[])mats.Clone(); set { mats = (Material[])value.Clone(); instanced = false; } }
         /// <summary>The first material; on first use it is replaced by this renderer's own copy, as in Unity.</summary>
@@ -43,10 +42,7 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
 
-    public class Camera : Behaviour
-    {
-        public float fieldOfView = 60f;
-    }
+    public class Camera : Behaviour { }
 
     public class ParticleSystem : Component
     {
@@ -88,7 +84,6 @@ namespace UnityEngine
         }
         public static void Box(Rect position, Texture image) { boxed.Add(image); }
         public static void Box(Rect position, string text) { }
-        public static void Label(Rect position, string text) { }
     }
 
     public static class Gizmos

@@ -19,18 +19,7 @@ namespace Photon
     public class MonoBehaviour : UnityEngine.MonoBehaviour
     {
         /// <summary>The PhotonView on this object or the nearest parent.</summary>
-        public PhotonView photonView
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    PhotonView v = t.gameObject.GetComponent<PhotonView>();
-                    if (v != null) return v;
-                }
-                return null;
-            }
-        }
+        public PhotonView photonView => GetComponentInParent<PhotonView>();
     }
 }
 

@@ -152,6 +152,16 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
+        /// <summary>The component on this object or the nearest parent (PhotonView, Rigidbody lookups).</summary>
+        internal T GetComponentInParent<T>() where T : Component
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                T c = t.gameObject.GetComponent<T>();
+                if (c != null) return c;
+            }
+            return null;
+        }
     }
 
     public class Behaviour : Component

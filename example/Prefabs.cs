@@ -31,11 +31,7 @@ public static partial class Game
 			ETypes.EmotionState.interested, ETypes.EmotionState.intrigued, ETypes.EmotionState.itchy, ETypes.EmotionState.mesmerized, ETypes.EmotionState.mindful,
 			ETypes.EmotionState.overstimulated, ETypes.EmotionState.rapt, ETypes.EmotionState.tenderness, ETypes.EmotionState.transcendent, ETypes.EmotionState.uninterested })
 			MutualObject("Mutual" + char.ToUpper(s.ToString()[0]) + s.ToString().Substring(1));
-		RegisterMore();
 	}
-
-	/// <summary>Hook for more prefabs in other files (partial).</summary>
-	static partial void RegisterMore();
 
 	static void BuildPlayer(GameObject p)
 	{

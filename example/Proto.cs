@@ -62,11 +62,7 @@ public static partial class Game
 		Add<MultiplayerScript>(Obj("Multiplayer"));
 		BuildControls();
 		BuildMoodLog();
-		BuildMore();
 	}
-
-	/// <summary>Hook for more scene objects in other files (partial).</summary>
-	static partial void BuildMore();
 
 	static void BuildCursor()
 	{

@@ -3,6 +3,7 @@ using System.Collections;
 
 public class State_Fulfilled : State {
 	Flicker flicker;
+	IEnumerator flickering;
 
 	protected override void Awake() {
 		base.Awake();
@@ -16,10 +17,11 @@ public class State_Fulfilled : State {
 
 		CommonActions(telegram, 11);
 		
-		StopCoroutine(flicker.FlickerOutOfBeing());
+		if(flickering != null) StopCoroutine(flickering);
 		// Both flicker coroutines run on this state component, not on the Flicker, so they stop if
 		// this object is disabled.
-		StartCoroutine(flicker.FlickerIntoBeing());
+		flickering = flicker.FlickerIntoBeing();
+		StartCoroutine(flickering);
 
 		while(isCurrentState) {
 			yield return null;
@@ -27,8 +29,9 @@ public class State_Fulfilled : State {
 	}
 
 	protected override void OnExit() {
-		StopCoroutine(flicker.FlickerIntoBeing());
-		StartCoroutine(flicker.FlickerOutOfBeing());
+		StopCoroutine(flickering);
+		flickering = flicker.FlickerOutOfBeing();
+		StartCoroutine(flickering);
 		base.OnExit();
 	}
 }

@@ -123,6 +123,20 @@ public class DrawingTests
 	}
 
 	[Fact]
+	public void FulfilledLeftWithinASecondLeavesTheMonumentHidden()
+	{
+		PlayerScript p = Play.Start();
+		GameObject monument = GameObject.Find("MonumentHolder").transform.Find("Monument").gameObject;
+		p.environmentAI.ChangeState(GameObject.Find("State_fulfilled"));
+		Play.Wait(0.5f);
+		Assert.True(monument.activeSelf);
+		p.environmentAI.ChangeState(GameObject.Find("State_uninterested"));
+		Play.Wait(12);
+		Assert.False(monument.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void LineRules()
 	{
 		Begin();

@@ -130,6 +130,9 @@ public class NetworkTests : IDisposable
 	{
 		PlayerScript host = Play.Start();
 		StartOther();
+		// Bored lasts while the host does no more than interestQuantity actions in a window, so its mood
+		// is the same when player 2 makes the object as when the object is checked here.
+		Assert.True(RunUntil(() => EnvironmentAI.currentAIEmotions == ETypes.EmotionState.bored, 8));
 		MutualGaze gaze = host.GetComponent<MutualGaze>();
 		Renderer oneWay = host.transform.Find("GazeEffects/MyActionVisuals").GetComponent<MeshRenderer>();
 		Renderer twoWay = host.transform.Find("GazeEffects/MutualActionVisuals").GetComponent<MeshRenderer>();
@@ -146,15 +149,14 @@ public class NetworkTests : IDisposable
 		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.twoWay, 3));
 		Assert.True(twoWay.enabled && !oneWay.enabled);
 
-		// Z here, then Z there: player 2 makes the Mutual* object of the host's mood between them; here it is
+		// Z here, then Z there: player 2 makes the Mutual* object of the host's mood (bored) between them; here it is
 		// transparent and gazeCreationRemote. It blocks the gaze, so both look away.
 		Play.Tap(KeyCode.Z);
 		Run(0.5f);
 		Send("tap Z");
 		GameObject[] made = null;
 		Assert.True(RunUntil(() => (made = GameObject.FindGameObjectsWithTag("gazeCreationRemote")).Length == 1, 3));
-		string mood = EnvironmentAI.currentAIEmotions.ToString();
-		Assert.Equal("Mutual" + char.ToUpper(mood[0]) + mood.Substring(1) + "(Clone)", made[0].name);
+		Assert.Equal("MutualBored(Clone)", made[0].name);
 		Assert.Equal("MutualMatTransparent", made[0].GetComponent<MeshRenderer>().material.name);
 		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.averted, 2));
 		Assert.False(twoWay.enabled);

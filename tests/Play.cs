@@ -28,6 +28,7 @@ public static class Play
 		EngineHost.Reset();
 		UnityEngine.Random.InitState(1);	// the same world in every test, whatever ran before
 		EngineHost.Exceptions.Clear();
+		Release(held);	// no key left down by a test that failed
 		Game.DebugTextFile = debugTextFile; Game.ExhibitionMode = exhibitionMode; Game.Censored = censored;
 		Game.Register();
 		GameManager.localPlayer = null;

@@ -775,13 +775,19 @@ public class PlayerScript : VariableExtension {
 				if(!RiftManager.isOculusRift || (!Input.GetKey(XBox360.LeftBumper) && !Input.GetKey(XBox360.RightBumper))){
 					
 					if(Input.GetAxis(XBox360.LeftTrigger) > 0.5f || Input.GetKey(KeyCode.LeftShift) || Input.GetKey(XBox360.LeftTriggerButton)){
-						if(!playerAnimate.leftHandClose) MessageDispatcher.DispatchMessage(environmentAI, new MessageDispatcher.Telegram { playerAction = ETypes.PlayerAction.fistSqueezeLeft });
+						if(!playerAnimate.leftHandClose){
+							environmentAItelegram.playerAction = ETypes.PlayerAction.fistSqueezeLeft;
+							MessageDispatcher.DispatchMessage(environmentAI, environmentAItelegram);
+						}
 						playerAnimate.leftHandClose = true;
 						headlessAnimate.leftHandClose = true;
 						idle = false;
 					}
 					else if(Input.GetAxis(XBox360.LeftTrigger) < 0.5f || Input.GetKeyUp(KeyCode.LeftShift) || Input.GetKeyUp(XBox360.LeftTriggerButton)){
-						if(playerAnimate.leftHandClose) MessageDispatcher.DispatchMessage(environmentAI, new MessageDispatcher.Telegram { playerAction = ETypes.PlayerAction.fistOpenLeft });
+						if(playerAnimate.leftHandClose){
+							environmentAItelegram.playerAction = ETypes.PlayerAction.fistOpenLeft;
+							MessageDispatcher.DispatchMessage(environmentAI, environmentAItelegram);
+						}
 						playerAnimate.leftHandClose = false;
 						headlessAnimate.leftHandClose = false;
 					}
@@ -789,13 +795,19 @@ public class PlayerScript : VariableExtension {
 					RightHandGrab.GetComponent<HandScript>();
 
 					if(Input.GetAxis(XBox360.RightTrigger) > 0.5f || Input.GetKey(KeyCode.RightShift) || Input.GetKey(XBox360.RightTriggerButton)){
-						if(!playerAnimate.rightHandClose) MessageDispatcher.DispatchMessage(environmentAI, new MessageDispatcher.Telegram { playerAction = ETypes.PlayerAction.fistSqueezeRight });
+						if(!playerAnimate.rightHandClose){
+							environmentAItelegram.playerAction = ETypes.PlayerAction.fistSqueezeRight;
+							MessageDispatcher.DispatchMessage(environmentAI, environmentAItelegram);
+						}
 						playerAnimate.rightHandClose = true;
 						headlessAnimate.rightHandClose = true;
 						idle = false;
 					}
 					else if(Input.GetAxis(XBox360.RightTrigger) < 0.5f || Input.GetKeyUp(KeyCode.RightShift) || Input.GetKeyUp(XBox360.RightTriggerButton)){
-						if(playerAnimate.rightHandClose) MessageDispatcher.DispatchMessage(environmentAI, new MessageDispatcher.Telegram { playerAction = ETypes.PlayerAction.fistOpenRight });
+						if(playerAnimate.rightHandClose){
+							environmentAItelegram.playerAction = ETypes.PlayerAction.fistOpenRight;
+							MessageDispatcher.DispatchMessage(environmentAI, environmentAItelegram);
+						}
 						playerAnimate.rightHandClose = false;
 						headlessAnimate.rightHandClose = false;
 					}

@@ -11,19 +11,15 @@ public class RandomObjectDistribution : MonoBehaviour {
 	public List<GameObject> animals;
 	public bool atLeastOneBasicBuildingSeesPlayer;
 
-	private int nextBuilding, nextAnimal;
+	private int nextBuilding;
 
 	public void PlaceNewObject(ETypes.EnvObjType type, ETypes.AddEnvObjBy addBy, int index) {
 		List<GameObject> prefabs = type == ETypes.EnvObjType.building ? buildings : animals;
 		int choice = index;
 		if(addBy == ETypes.AddEnvObjBy.random) {
 			choice = Random.Range(0, prefabs.Count);
-		} else if(addBy == ETypes.AddEnvObjBy.increment) {
-			if(type == ETypes.EnvObjType.building) {
-				choice = nextBuilding++ % prefabs.Count;
-			} else {
-				choice = nextAnimal++ % prefabs.Count;
-			}
+		} else if(addBy == ETypes.AddEnvObjBy.increment) {	// only buildings are added in turn
+			choice = nextBuilding++ % prefabs.Count;
 		}
 
 		GenerateTerrain terrain = GenerateTerrain.instance;

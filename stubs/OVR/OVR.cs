@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static class OVRInput
 {
-    public enum Axis2D { None, PrimaryThumbstick, SecondaryThumbstick }
+    public enum Axis2D { None, SecondaryThumbstick }
     public static void Update() { }
     public static Vector2 Get(Axis2D axis) => new Vector2(0, 0);
 }

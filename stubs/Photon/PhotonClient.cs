@@ -23,7 +23,7 @@ namespace Photon
     }
 }
 
-public enum PhotonTargets { All, Others }
+public enum PhotonTargets { Others }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPCAttribute : Attribute { }
@@ -54,7 +54,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 {
     public int viewID;
     public int ownerId;
-    public PhotonPlayer owner => PhotonNetwork.Player(ownerId);
     /// <summary>Views that were not instantiated over the network (ownerId 0) belong to the master client, or to this client outside a room.</summary>
     public bool isMine => ownerId == 0 ? !PhotonNetwork.inRoom || PhotonNetwork.isMasterClient : ownerId == PhotonNetwork.player.ID;
 
@@ -65,7 +64,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.All) PhotonNetwork.InvokeRpc(this, methodName, parameters);
         PhotonNetwork.Send(new PhotonMsg { t = "rpc", id = PhotonNetwork.player.ID, view = viewID, name = methodName, vals = PhotonMsg.Encode(parameters) });
     }
 }
@@ -134,7 +132,6 @@ public static class PhotonNetwork
 {
     public static PhotonPlayer player { get; private set; } = new PhotonPlayer(-1);
     public static PhotonPlayer[] playerList => players.Values.OrderBy(p => p.ID).ToArray();
-    public static bool connected { get; private set; }
     public static bool inRoom { get; private set; }
     public static bool isMasterClient => inRoom && playerList[0] == player;
     public static int sendRateOnSerialize = 10;
@@ -163,7 +160,6 @@ public static class PhotonNetwork
             handler.AddComponent<PhotonHandler>();
             UnityEngine.Object.DontDestroyOnLoad(handler);
         }
-        connected = true;
         inbox.Enqueue(new PhotonMsg { t = "connected" });
     }
 
@@ -215,7 +211,7 @@ public static class PhotonNetwork
         players.Clear();
         views.Clear();
         player = new PhotonPlayer(-1);
-        connected = inRoom = creating = false;
+        inRoom = creating = false;
         lastViewNumber = instantiatingOwner = 0;
     }
 
@@ -323,8 +319,7 @@ public static class PhotonNetwork
                     if (gone != null) Broadcast("OnPhotonPlayerDisconnected", gone);
                     break;
                 case "lost":
-                    inRoom = connected = false;
-                    Broadcast("OnDisconnectedFromPhoton");
+                    inRoom = false;
                     break;
                 case "inst": MakeCopy(m); break;
                 case "destroy": if (v != null) UnityEngine.Object.Destroy(v.gameObject); break;

@@ -19,7 +19,6 @@ namespace UnityEngine.PostProcessing
             public Texture mask;
         }
 
-        public bool enabled;
         public Settings settings { get; set; }
     }
 }

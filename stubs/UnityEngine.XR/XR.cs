@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's XR part (UnityEngine.XR): no headset is loaded here.
 namespace UnityEngine.XR
 {
-    public enum XRNode { LeftEye, RightEye, CenterEye, Head, LeftHand, RightHand }
+    public enum XRNode { }
 
     public static class XRSettings
     {

@@ -18,7 +18,6 @@ namespace UnityEngine
         public bool loop;
         public bool playOnAwake = true;
         public float volume = 1f;
-        public float pitch = 1f;
         public float spatialBlend;
         // Runtime state, not copied by Instantiate: a clone of a playing source is not playing.
         [NonSerialized] bool playing;

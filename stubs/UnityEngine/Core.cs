@@ -36,7 +36,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Instantiate(original, null, true, position, rotation);
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -111,9 +110,8 @@ namespace UnityEngine
         /// <summary>Adds the [RequireComponent] types it lacks first; on an active scene object Awake and OnEnable run at once.</summary>
         public Component AddComponent(Type t) => Engine.AddComponent(this, t);
         public bool CompareTag(string tag) => this.tag == tag;
-        /// <summary>Calls the method on every MonoBehaviour of this object (with no argument, or with value).</summary>
+        /// <summary>Calls the method on every MonoBehaviour of this object.</summary>
         public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null);
-        public void SendMessage(string methodName, object value) => Engine.SendMessage(this, methodName, new[] { value });
 
         /// <summary>An active scene object by name, or by path "a/b" ("/a/b" from a root).</summary>
         public static GameObject Find(string name)
@@ -186,12 +184,10 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         /// <summary>Stops the coroutines of this behaviour that run this same enumerator.</summary>
         public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.coroutines) if (c.owner == this && c.root == routine) c.done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (var c in Engine.coroutines) if (c.owner == this) c.done = true; }
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() { foreach (var i in Engine.invokes) if (i.owner == this) i.cancelled = true; }
-        public void CancelInvoke(string methodName) { foreach (var i in Engine.invokes) if (i.owner == this && i.method == methodName) i.cancelled = true; }
         public static void print(object message) => Debug.Log(message);
     }
 

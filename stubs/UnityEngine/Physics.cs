@@ -13,7 +13,6 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { min = center - size / 2f; max = center + size / 2f; }
         public Vector3 center => (min + max) / 2f;
         public Vector3 size => max - min;
-        public Vector3 extents => size / 2f;
         public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         internal bool Overlaps(Bounds o) => min.x < o.max.x && max.x > o.min.x && min.y < o.max.y && max.y > o.min.y && min.z < o.max.z && max.z > o.min.z;
     }
@@ -62,43 +61,23 @@ namespace UnityEngine
         [NonSerialized] internal bool resting;
     }
 
-    public struct ContactPoint
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
-    }
+    public struct ContactPoint { }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public ContactPoint[] contacts { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public class ControllerColliderHit
     {
-        public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-        public Vector3 point { get; internal set; }
-        public Vector3 moveDirection { get; internal set; }
     }
 
     public class CharacterController : Collider
@@ -126,7 +105,7 @@ namespace UnityEngine
                 if (blocker == null) continue;
                 transform.position = transform.position - step;
                 if (hitNow.Add(blocker))
-                    Physics.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit { controller = this, collider = blocker, point = after.center, moveDirection = motion / motion.magnitude });
+                    Physics.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit { collider = blocker });
             }
         }
     }
@@ -167,17 +146,15 @@ namespace UnityEngine
                         Bounds b = c.bounds;
                         other ??= c;
                         if (move.y < 0 && now.min.y - move.y >= b.max.y - 1e-4f) lift = Math.Max(lift, b.max.y - now.min.y);
-                        Vector3 lo = Max(now.min, b.min), hi = Min(now.max, b.max);
-                        contacts.Add(new ContactPoint { point = (lo + hi) / 2f, normal = Vector3.up, thisCollider = mine, otherCollider = c });
+                        contacts.Add(new ContactPoint());
                     }
                 }
                 if (other == null) continue;
                 // Rest on top of what it fell onto.
                 rb.transform.position = rb.transform.position + new Vector3(0, lift, 0);
-                Vector3 impact = rb.velocity;
                 rb.velocity = Vector3.zero;
                 rb.resting = true;
-                Send(rb.gameObject, "OnCollisionEnter", new Collision { collider = other, contacts = contacts.ToArray(), relativeVelocity = -impact });
+                Send(rb.gameObject, "OnCollisionEnter", new Collision { collider = other, contacts = contacts.ToArray() });
             }
         }
 
@@ -191,10 +168,9 @@ namespace UnityEngine
         static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 
         /// <summary>Entry distance of the ray into the box, or -1 when it misses or starts inside.</summary>
-        static float Enter(Vector3 o, Vector3 d, Bounds b, out Vector3 normal)
+        static float Enter(Vector3 o, Vector3 d, Bounds b)
         {
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            normal = Vector3.zero;
             float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { b.min.x, b.min.y, b.min.z }, maxs = { b.max.x, b.max.y, b.max.z };
             int axis = -1;
             for (int i = 0; i < 3; i++)
@@ -206,8 +182,6 @@ namespace UnityEngine
                 tmax = Math.Min(tmax, t2);
             }
             if (tmin > tmax || tmin < 0 || axis < 0) return -1;
-            float sign = -Math.Sign(ds[axis]);
-            normal = new Vector3(axis == 0 ? sign : 0, axis == 1 ? sign : 0, axis == 2 ? sign : 0);
             return tmin;
         }
 
@@ -222,11 +196,11 @@ namespace UnityEngine
                 b.min = b.min - r; b.max = b.max + r;
                 if (b.Contains(origin))
                 {
-                    if (startOverlaps) hits.Add(new RaycastHit { collider = c, point = Vector3.zero, normal = -d, distance = 0 });
+                    if (startOverlaps) hits.Add(new RaycastHit { collider = c, distance = 0 });
                     continue;
                 }
-                float t = Enter(origin, d, b, out Vector3 n);
-                if (t >= 0 && t <= maxDistance) hits.Add(new RaycastHit { collider = c, point = origin + d * t - n * radius, normal = n, distance = t });
+                float t = Enter(origin, d, b);
+                if (t >= 0 && t <= maxDistance) hits.Add(new RaycastHit { collider = c, distance = t });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

@@ -35,7 +35,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Instantiate(original, parent, false, default, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Instantiate(original, null, true, position, rotation);
         /// <summary>Takes effect at the end of the frame.</summary>
-        public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
+        public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -111,7 +111,7 @@ namespace UnityEngine
         public Component AddComponent(Type t) => Engine.AddComponent(this, t);
         public bool CompareTag(string tag) => this.tag == tag;
         /// <summary>Calls the method on every MonoBehaviour of this object.</summary>
-        public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null);
+        public void SendMessage(string methodName) => Engine.SendMessage(this, methodName);
 
         /// <summary>An active scene object by name, or by path "a/b" ("/a/b" from a root).</summary>
         public static GameObject Find(string name)

@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        static readonly List<(Object obj, double time)> pendingDestroy = new List<(Object, double)>();
+        static readonly List<Object> pendingDestroy = new List<Object>();
         internal static string pendingScene;
         static bool inFrame, atEndOfFrame;
         static int deferAwake;   // > 0 while a scene is built or a clone is put together
@@ -116,11 +116,11 @@ namespace UnityEngine
             Console.Error.WriteLine(e.GetType().Name + " in " + where?.GetType().Name + "." + what + " (" + where?.name + "): " + e.Message + "\n" + (cut > 0 ? trace.Substring(0, cut) : trace));
         }
 
-        internal static void SendMessage(GameObject go, string name, object[] args)
+        internal static void SendMessage(GameObject go, string name)
         {
             if (!go.activeInHierarchy) return;
             bool received = false;
-            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) received |= Call(mb, name, args);
+            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) received |= Call(mb, name, null);
             if (!received) Console.Error.WriteLine("SendMessage " + name + " has no receiver! (" + go.name + ")");
         }
 
@@ -218,21 +218,21 @@ namespace UnityEngine
 
         // ---- destruction ----
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (obj == null) return;
             if (obj is Transform) { Console.Error.WriteLine("Destroying the transform component is not allowed."); return; }
-            pendingDestroy.Add((obj, Time.timeD + t));
+            pendingDestroy.Add(obj);
         }
 
         static void DestroyPending()
         {
             for (int round = 0; round < 10; round++)
             {
-                var due = pendingDestroy.Where(p => Time.timeD >= p.time - 1e-6).ToList();
-                if (due.Count == 0) return;
-                pendingDestroy.RemoveAll(p => due.Contains(p));
-                foreach (var p in due) DestroyNow(p.obj);
+                if (pendingDestroy.Count == 0) return;
+                var due = pendingDestroy.ToList();
+                pendingDestroy.Clear();
+                foreach (var obj in due) DestroyNow(obj);
             }
         }
 
@@ -297,7 +297,7 @@ namespace UnityEngine
                 return;
             }
             foreach (var go in objects.Where(g => g.InScene && g.transform.parent == null && !g.dontDestroyOnLoad).ToList()) DestroyNow(go);
-            pendingDestroy.RemoveAll(p => p.obj.destroyed);
+            pendingDestroy.RemoveAll(p => p.destroyed);
             deferAwake++;
             try { build(); }
             finally { deferAwake--; }

@@ -172,16 +172,15 @@ namespace UnityEngine
         {
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { b.min.x, b.min.y, b.min.z }, maxs = { b.max.x, b.max.y, b.max.z };
-            int axis = -1;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(ds[i]) < 1e-9f) { if (os[i] < mins[i] || os[i] > maxs[i]) return -1; continue; }
                 float t1 = (mins[i] - os[i]) / ds[i], t2 = (maxs[i] - os[i]) / ds[i];
                 if (t1 > t2) (t1, t2) = (t2, t1);
-                if (t1 > tmin) { tmin = t1; axis = i; }
+                tmin = Math.Max(tmin, t1);
                 tmax = Math.Min(tmax, t2);
             }
-            if (tmin > tmax || tmin < 0 || axis < 0) return -1;
+            if (tmin > tmax || tmin < 0) return -1;
             return tmin;
         }
 

@@ -98,15 +98,17 @@ public class DrawingObserver : VariableExtension
                 lastDrawing.leftHand.currentPosition = leftHand.position;
                 HandCheck(ref lastDrawing.leftHand);
             }
+            else EndLine(ref lastDrawing.leftHand);
             if (isDrawingRight == true)
             {
                 lastDrawing.rightHand.currentPosition = rightHand.position;
                 HandCheck(ref lastDrawing.rightHand); ;
             }
+            else EndLine(ref lastDrawing.rightHand);
             yield return new WaitForEndOfFrame();
         }
-        // Both hands are closed here because either may still be mid-line when the last button is
-        // released.
+        // A hand let go ends its line in the loop above; the hand released last is still mid-line
+        // here, so both are closed.
         EndLine(ref lastDrawing.leftHand);
         EndLine(ref lastDrawing.rightHand);
         // One frame is waited before the analysis runs.

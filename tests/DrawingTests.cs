@@ -161,6 +161,18 @@ public class DrawingTests
 		Assert.Equal(new[] { Vector3.right, Vector3.up }, hand.directionVectors);
 		Assert.Equal(new[] { 2, 1 }, hand.directionRepetitions);
 		Assert.Empty(observer.lastDrawing.rightHand.lines);
+
+		// Both hands draw; the left one let go ends its line then, while the right one goes on.
+		Play.Hold(KeyCode.LeftShift, KeyCode.RightShift);
+		Frames(2);
+		Play.Hold(KeyCode.A, KeyCode.J);
+		Frames(4);
+		Play.Release(KeyCode.LeftShift);
+		Frames(6);
+		Play.Release(KeyCode.RightShift, KeyCode.A, KeyCode.J);
+		Frames(3);
+		DrawingObserver.Line left = observer.lastDrawing.leftHand.lines.Single(), right = observer.lastDrawing.rightHand.lines.Single();
+		Assert.Equal(6, (int)System.Math.Round((right.timeFinished - left.timeFinished) * 60));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

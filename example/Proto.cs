@@ -168,7 +168,7 @@ public static partial class Game
 			{
 				string mood = f.Replace("AnimGO", "");
 				GameObject v = Obj("Vision_" + mood, h.transform);
-				// Two visions each: the last one of a list is never picked (Random.Range(0, Length - 1)).
+				// Two visions each.
 				for (int i = 0; i < 2; i++) { AnimateOrRandomTexture a = v.AddComponent<AnimateOrRandomTexture>(); a.animationTitle = mood + i; a.MyTexture = Texs("vision_" + mood + i + "_", 4); }
 				Set(hs, f, v);
 			}

@@ -260,123 +260,123 @@ public class Hallucinations : VariableExtension, IMessageable
         switch (eState)
         {
             case ETypes.EmotionState.bored:
-                // Integer Random.Range excludes the maximum, so with Length - 1 the last animation
-                // in each list is never chosen, and a list of one always gives index 0.
-                whichHallucination = Random.Range(0, boredAnim.Length - 1);
+                // Integer Random.Range excludes the maximum, so any animation in the list can be
+                // chosen.
+                whichHallucination = Random.Range(0, boredAnim.Length);
                 boredAnim[whichHallucination].enabled = true;
                 isAltHallColor(boredAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.interested:
-                whichHallucination = Random.Range(0, interAnim.Length - 1);
+                whichHallucination = Random.Range(0, interAnim.Length);
                 interAnim[whichHallucination].enabled = true;
                 isAltHallColor(interAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.overstimulated:
-                whichHallucination = Random.Range(0, overstimAnim.Length - 1);
+                whichHallucination = Random.Range(0, overstimAnim.Length);
                 overstimAnim[whichHallucination].enabled = true;
                 isAltHallColor(overstimAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.uninterested:
-                whichHallucination = Random.Range(0, uninterAnim.Length - 1);
+                whichHallucination = Random.Range(0, uninterAnim.Length);
                 uninterAnim[whichHallucination].enabled = true;
                 isAltHallColor(uninterAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.contemplative:
-                whichHallucination = Random.Range(0, contempAnim.Length - 1);
+                whichHallucination = Random.Range(0, contempAnim.Length);
                 contempAnim[whichHallucination].enabled = true;
                 isAltHallColor(contempAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.transcendent:
-                whichHallucination = Random.Range(0, transcendAnim.Length - 1);
+                whichHallucination = Random.Range(0, transcendAnim.Length);
                 transcendAnim[whichHallucination].enabled = true;
                 isAltHallColor(transcendAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.hell:
-                whichHallucination = Random.Range(0, hellAnim.Length - 1);
+                whichHallucination = Random.Range(0, hellAnim.Length);
                 hellAnim[whichHallucination].enabled = true;
                 isAltHallColor(hellAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.baffled:
-                whichHallucination = Random.Range(0, baffledAnim.Length - 1);
+                whichHallucination = Random.Range(0, baffledAnim.Length);
                 baffledAnim[whichHallucination].enabled = true;
                 isAltHallColor(baffledAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.confused:
-                whichHallucination = Random.Range(0, confusedAnim.Length - 1);
+                whichHallucination = Random.Range(0, confusedAnim.Length);
                 confusedAnim[whichHallucination].enabled = true;
                 isAltHallColor(confusedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.curious:
-                whichHallucination = Random.Range(0, curiousAnim.Length - 1);
+                whichHallucination = Random.Range(0, curiousAnim.Length);
                 curiousAnim[whichHallucination].enabled = true;
                 isAltHallColor(curiousAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.delighted:
-                whichHallucination = Random.Range(0, delightedAnim.Length - 1);
+                whichHallucination = Random.Range(0, delightedAnim.Length);
                 delightedAnim[whichHallucination].enabled = true;
                 isAltHallColor(delightedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.fulfilled:
-                whichHallucination = Random.Range(0, fulfilledAnim.Length - 1);
+                whichHallucination = Random.Range(0, fulfilledAnim.Length);
                 fulfilledAnim[whichHallucination].enabled = true;
                 isAltHallColor(fulfilledAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.hypnotized:
-                whichHallucination = Random.Range(0, hypnotizedAnim.Length - 1);
+                whichHallucination = Random.Range(0, hypnotizedAnim.Length);
                 hypnotizedAnim[whichHallucination].enabled = true;
                 isAltHallColor(hypnotizedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.impatient:
-                whichHallucination = Random.Range(0, impatientAnim.Length - 1);
+                whichHallucination = Random.Range(0, impatientAnim.Length);
                 impatientAnim[whichHallucination].enabled = true;
                 isAltHallColor(impatientAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.intrigued:
-                whichHallucination = Random.Range(0, intriguedAnim.Length - 1);
+                whichHallucination = Random.Range(0, intriguedAnim.Length);
                 intriguedAnim[whichHallucination].enabled = true;
                 isAltHallColor(intriguedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.itchy:
-                whichHallucination = Random.Range(0, itchyAnim.Length - 1);
+                whichHallucination = Random.Range(0, itchyAnim.Length);
                 itchyAnim[whichHallucination].enabled = true;
                 isAltHallColor(itchyAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.mesmerized:
-                whichHallucination = Random.Range(0, mesmerizedAnim.Length - 1);
+                whichHallucination = Random.Range(0, mesmerizedAnim.Length);
                 mesmerizedAnim[whichHallucination].enabled = true;
                 isAltHallColor(mesmerizedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.mindful:
-                whichHallucination = Random.Range(0, mindfulAnim.Length - 1);
+                whichHallucination = Random.Range(0, mindfulAnim.Length);
                 mindfulAnim[whichHallucination].enabled = true;
                 isAltHallColor(mindfulAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.rapt:
-                whichHallucination = Random.Range(0, raptAnim.Length - 1);
+                whichHallucination = Random.Range(0, raptAnim.Length);
                 raptAnim[whichHallucination].enabled = true;
                 isAltHallColor(raptAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.tenderness:
-                whichHallucination = Random.Range(0, tendernessAnim.Length - 1);
+                whichHallucination = Random.Range(0, tendernessAnim.Length);
                 tendernessAnim[whichHallucination].enabled = true;
                 isAltHallColor(tendernessAnim[whichHallucination].animationTitle);
                 break;
@@ -387,7 +387,7 @@ public class Hallucinations : VariableExtension, IMessageable
         switch (genMsg)
         {
             case ETypes.GeneralMessage.newPlayer:
-                whichHallucination = Random.Range(0, newPlayerAnim.Length - 1);
+                whichHallucination = Random.Range(0, newPlayerAnim.Length);
                 newPlayerAnim[whichHallucination].enabled = true;
                 isAltHallColor(newPlayerAnim[whichHallucination].animationTitle);
                 break;

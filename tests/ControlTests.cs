@@ -240,7 +240,7 @@ public class ControlTests
 	}
 
 	[Fact]
-	public void AMoodsVisionCyclesItsFrames()
+	public void AMoodsVisionIsAnyOfItsListAndCyclesItsFrames()
 	{
 		Begin();
 		// A mood's vision cycles its frames over time, on the hallucination's renderer.
@@ -253,6 +253,15 @@ public class ControlTests
 			Assert.Same(vision.MyTexture[(int)(Time.time / vision.ChangeInterval) % vision.MyTexture.Length], screen.material.mainTexture);
 			Play.Wait(0.1f);
 		}
+		// Any of a mood's visions can be the one shown, the last of its list too.
+		GameObject hall = GameObject.Find("hallucination");
+		string[] shown = new string[10];
+		for (int i = 0; i < shown.Length; i++)
+		{
+			MessageDispatcher.DispatchMessage(hall, new MessageDispatcher.Telegram { emotionState = ETypes.EmotionState.bored });
+			shown[i] = hall.GetComponent<Hallucinations>().boredAnimGO.GetComponents<AnimateOrRandomTexture>().Single(a => a.enabled).animationTitle;
+		}
+		Assert.Equal(new[] { "bored0", "bored1" }, shown.Distinct().OrderBy(t => t));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

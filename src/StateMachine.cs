@@ -27,9 +27,10 @@ public abstract class StateMachine : VariableExtension {
 	}
 
 	public void ReturnToPreviousState() {
-		var temp = CurrentState;
-		CurrentState = previousState;
-		previousState = temp;
+		// As in ChangeState, previousState is set first, so the state being left gets its OnExit.
+		var temp = previousState;
+		previousState = CurrentState;
+		CurrentState = temp;
 	}
 
 	public void StartCurrentState() {

@@ -1,5 +1,7 @@
 // The prefabs (Resources / PhotonNetwork.Instantiate) and the blank art that the scripts load by name.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public static partial class Game
@@ -13,6 +15,8 @@ public static partial class Game
 		foreach (string m in new[] { "envMat_sand", "envMat_icy", "envMat_tan", "envMat_simplified", "envMat_highlight", "envMat_highlightSelected", "envMat_invisible", "MutualMatTransparent" })
 			EngineHost.RegisterResource(m, Mat(m));
 		EngineHost.RegisterResource("plantLoop00", Clip("plantLoop00", 8));
+		// Assets/Resources is copied beside the host, as a build packs it.
+		EngineHost.RegisterResource("writing", new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "writing.xml"))) { name = "writing" });
 		Audio(EngineHost.CreatePrefab("Self-destructSound"), Clip("selfDestruct", 2), playOnAwake: true);
 
 		BuildPlayer(EngineHost.CreatePrefab("Player"));

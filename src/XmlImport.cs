@@ -45,10 +45,8 @@ public class XmlImport : MonoBehaviour {
     }
 
     XmlSerializer serializer = new XmlSerializer (typeof (WritingContainter));
-    // Path is relative to the working directory, which matches the project folder in the Editor.
-    FileStream stream = new FileStream ("Assets/Resources/writing.xml", FileMode.Open);
-    var container = serializer.Deserialize (stream) as WritingContainter;
-    stream.Close ();
+    // writing.xml sits in a Resources folder, so a build packs it and Resources finds it there.
+    var container = serializer.Deserialize (new StringReader (Resources.Load<TextAsset> ("writing").text)) as WritingContainter;
 
     sentenceArray = container.sentences.ToArray ();
     fragmentAArray = container.fragmentAs.ToArray ();

@@ -159,6 +159,15 @@ public class ControlTests
 	[Fact]
 	public void DropWritesASentenceTwoFragmentsOrAListingWithoutRepeats()
 	{
+		// Started from a folder with no Assets beside it, as a build is: the writing still loads.
+		string projectDir = Directory.GetCurrentDirectory();
+		Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+		try { Drop(); }
+		finally { Directory.Delete(Directory.GetCurrentDirectory(), true); Directory.SetCurrentDirectory(projectDir); }
+	}
+
+	static void Drop()
+	{
 		Begin();
 		XmlImport xml = Play.Find<XmlImport>("EnvObjCamHolder");
 		DropMessage drop = Play.Find<DropMessage>("EnvObjCamHolder");

@@ -5,6 +5,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    /// <summary>A text file of a Resources folder.</summary>
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+    }
+
     public static class Resources
     {
         internal static readonly Dictionary<string, List<Object>> assets = new Dictionary<string, List<Object>>();

@@ -286,7 +286,7 @@ public class PlayerScript : VariableExtension {
 
 					// Switching straight from one highlighted object to another removes the old
 					// highlight first, so only one object is lit at a time.
-					if(sensedGameObject != lastHighlightedGO){
+					if(senseGameObjectEA.gameObject != lastHighlightedGO){
 						if(lastHighlightedGO != null){
 							lastHighlightedGO.GetComponent<EnvironmentAsset>().RemoveHighlight();
 						}
@@ -1321,7 +1321,6 @@ public class PlayerScript : VariableExtension {
 	
 	void PlayerTurnRight(){
 		
-		networkedSounds.scootch.PlayRandomSoundOverNetwork();
 		networkedSounds.scootch.PlayRandomSoundOverNetwork();
 
 		tempVec = gameObject.transform.eulerAngles;

@@ -39,13 +39,13 @@ public class XBox360 : MonoBehaviour
         LeftTrigger = "Joy Axis 9";
         RightTrigger = "Joy Axis 10";
         AButton = KeyCode.JoystickButton0;
-        BButton = KeyCode.Joystick1Button1;
+        BButton = KeyCode.JoystickButton1;
         XButton = KeyCode.JoystickButton2;
-        YButton = KeyCode.Joystick1Button3;
+        YButton = KeyCode.JoystickButton3;
         LeftBumper = KeyCode.JoystickButton4;
         RightBumper = KeyCode.JoystickButton5;
         BackButton = KeyCode.JoystickButton6;
-        StartButton = KeyCode.Joystick1Button7;
+        StartButton = KeyCode.JoystickButton7;
         LeftStickClick = KeyCode.JoystickButton8;
         RightStickClick = KeyCode.JoystickButton9;
         initialized = true;

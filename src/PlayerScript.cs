@@ -874,8 +874,8 @@ public class PlayerScript : VariableExtension {
 					break;
 	
 				case ETypes.PlayerState.interior:
-					// Any running camera selection coroutine is stopped before a new one starts,
-					// so repeated presses do not stack.
+					// Repeated presses do not stack: Selecting ends at once while one runs, and
+					// each run ends within the frame it starts.
 					StopCoroutine (envObjCamScript.Selecting());
 					StartCoroutine (envObjCamScript.Selecting());
 					break;

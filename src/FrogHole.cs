@@ -16,6 +16,7 @@ public class FrogHole : VariableExtension, IMessageable
     [SerializeField]
     private float minDistFromPlayer = 5f;
     private bool unPlayed = true;
+    private IEnumerator rising;
 
     private BuildSettings buildSettings;
 
@@ -98,13 +99,14 @@ IEnumerator InitializePlace(){
         switch (telegram.scotomaState)
         {
             case ETypes.ScotomaState.maxSize:
-				// Opposite coroutine is stopped before starting the new one, though repeated
-				// maxSize telegrams can still run several RaiseHole loops at once.
+				// Opposite coroutine is stopped before starting the new one, and a rise still running
+				// is stopped, so only one RaiseHole loop runs at a time.
 				StopCoroutine(LowerHole());
-				StartCoroutine(RaiseHole());
+				if (rising != null) StopCoroutine(rising);
+				StartCoroutine(rising = RaiseHole());
                 break;
             case ETypes.ScotomaState.minSize:
-				StopCoroutine(RaiseHole());
+				if (rising != null) StopCoroutine(rising);
 				StartCoroutine(LowerHole());
                 break;
             default:
@@ -132,14 +134,13 @@ IEnumerator RaiseHole(){
     Vector3 myPos = transform.position;
     myPos.y = 0;
     float dist = Vector3.Distance (myPos, playerPos);
-    // Closer than minDistFromPlayer moves the hole along its facing by the shortfall; dist 3 with
-    // min 5 moves it 2 units.
+    // Closer than minDistFromPlayer moves the hole back from the player it faces by the shortfall;
+    // dist 3 with min 5 moves it 2 units.
     if (dist < minDistFromPlayer){
         float distFarther = minDistFromPlayer - dist;
         Debug.Log("Froghole is too close to player, scooting back " + dist + " units" + " from " + transform.position + ".");
-        // Translate defaults to local space, so this world-space direction is applied again in the
-        // hole's own frame.
-        Vector3 direction = transform.TransformDirection(Vector3.forward);
+        // Translate defaults to local space, where back points away from the player.
+        Vector3 direction = -Vector3.forward;
         direction *= distFarther;
         gameObject.transform.Translate(direction);
         Debug.Log("Now Froghole is at " + transform.position);

@@ -128,6 +128,30 @@ public class MoodTests
 	}
 
 	[Fact]
+	public void FrogHoleRisesAwayFromAnOffCentrePlayerAndStaysDownWhenLoweredMidRise()
+	{
+		PlayerScript p = Begin(debugTextFile: false);
+		GameObject hole = GameObject.Find("FrogHole");
+		Transform cam = GameObject.Find("PlayerCam").transform;
+		// A slow hole, and the player 4 units off the centre, where a second player spawns.
+		hole.GetComponent<FrogHole>().riseSpeed = 0.5f;
+		p.transform.position += new Vector3(4, 0, 0);
+		Breathe();
+		Until(() => Mood == "State_contemplative", 12, "contemplative");
+		Breathe();
+		Until(() => Mood == "State_transcendent", 12, "transcendent");
+		Until(() => hole.transform.position.y > -10, 8, "hole rises");
+		Assert.Equal(5, new Vector2(hole.transform.position.x - cam.position.x, hole.transform.position.z - cam.position.z).magnitude, 2);
+
+		// Hell shrinks the scotoma before the hole is up: it sinks and stays down.
+		Until(() => Mood == "State_hell", 22, "transcendent -> hell");
+		Until(() => hole.transform.position.y == -10, 6, "hole sinks");
+		Play.Wait(3);
+		Assert.Equal(-10, hole.transform.position.y, 2);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void HeldBreathInContemplationLeadsToHellAndBreathingOutBack()
 	{
 		PlayerScript p = Begin(debugTextFile: false);

@@ -111,7 +111,8 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
   }
 
   /// <summary>
-  /// State moves only off to plantMask to enterInterior or off; goBack exits from any state.
+  /// State moves only off to plantMask to enterInterior or off; goBack exits an entered interior and
+  /// otherwise switches off.
   /// </summary>
   public void OnMessage (MessageDispatcher.Telegram telegram) {
     switch (telegram.playerAction) {
@@ -144,7 +145,7 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
         break;
 
       case ETypes.PlayerAction.goBack:
-        ChangeState (ETypes.EnvObjectCamState.exitInterior);
+        ChangeState (currentState == ETypes.EnvObjectCamState.enterInterior ? ETypes.EnvObjectCamState.exitInterior : ETypes.EnvObjectCamState.off);
         break;
     }
   }
@@ -236,7 +237,6 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
         cursorObj.SetActive (false);
         eventManager.eventHandler -= Sensing;
         postProcessingBehavior.enabled = true;
-        // environmentAsset is set only on entry, so goBack before any entry hits a null here.
         environmentAsset.currentlyBeingExplored = false;
         environmentAsset.Deselected ();
 

@@ -432,6 +432,11 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
       yield break;
     }
 
+    // Nothing highlighted: nothing to carry out.
+    if (!wasHighlighting) {
+      yield break;
+    }
+
     selecting = true;
 
     // Copy spawns 20 units high above the spawn marker so it drops to the ground.

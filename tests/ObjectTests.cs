@@ -165,6 +165,9 @@ public class ObjectTests
 		Assert.True(holder.position.y > y + 0.3f);
 		Play.Hold(KeyCode.RightShift); Play.Wait(0.2f); Play.Release(KeyCode.RightShift);
 		Assert.True(holder.position.y < y + 0.1f);
+		// Z with nothing highlighted carries nothing out.
+		Play.Tap(KeyCode.Z);
+		Assert.True(EnvObjCamActions.playerInsideBuilding);
 
 		GameObject o = GazeInside();
 		Assert.Equal("envMat_highlightSelected", o.GetComponent<MeshRenderer>().materials[0].name);

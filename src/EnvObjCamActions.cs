@@ -226,8 +226,8 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
         // Needs camPosInterior, which is cleared on exit.
         TestNearbyCollisions ();
         if (buildSettings.debugTextFile && Application.platform != RuntimePlatform.Android) {
-          // Delayed half a second; interior is read at that time, so an exit within that delay
-          // leaves it null.
+          // Delayed half a second; it reads interiorsParent, which an exit within that delay
+          // leaves set.
           Invoke ("RecordBuildingEntranceForDebug", 0.5f);
         }
         characterController.enabled = true;
@@ -345,7 +345,7 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
   }
 
   void RecordBuildingEntranceForDebug () {
-    string debugText = interior.transform.parent.name + "\n";
+    string debugText = interiorsParent.name + "\n";
     File.AppendAllText ("debug_buildings.txt", debugText);
   }
 

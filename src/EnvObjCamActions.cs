@@ -317,8 +317,8 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
     hiddenEnvObjTemp = new List<GameObject> ();
 
     // Hides tagged objects within a 5 unit sphere along the camera's forward path from the
-    // interior camera position.
-    RaycastHit[] hits = Physics.SphereCastAll (camPosInterior.position, 5f, transform.forward);
+    // interior camera position, up to nearbyObjectRadius away.
+    RaycastHit[] hits = Physics.SphereCastAll (camPosInterior.position, 5f, transform.forward, nearbyObjectRadius);
 
     for (int i = 0; i < hits.Length; i++) {
       GameObject go = hits[i].collider.gameObject;

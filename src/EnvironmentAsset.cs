@@ -473,9 +473,7 @@ public class EnvironmentAsset : VariableExtension, IMessageable {
 						Vector2 groundPositionOfEnvObject = new Vector2(transform.position.x, transform.position.z);					
 						Vector2 groundPositionOfPlayer = new Vector2(localPlayer.transform.position.x, localPlayer.transform.position.z);
 
-						// SqrMagnitude is compared with destroyDistFromPlayer unsquared, so the
-						// default 2 means a ground distance under about 1.41 units, not 2.
-						if (Vector2.SqrMagnitude(groundPositionOfEnvObject - groundPositionOfPlayer) < destroyDistFromPlayer)
+						if (Vector2.SqrMagnitude(groundPositionOfEnvObject - groundPositionOfPlayer) < destroyDistFromPlayer * destroyDistFromPlayer)
 						{
 							Debug.Log("Eating " + this.gameObject.name);
 

@@ -265,8 +265,7 @@ public class EnvironmentAsset : VariableExtension, IMessageable {
 		PlaceOneObjectOnePlace(interiorRepository.interiorDecorationBox.tools, toolSpots_dyn, myInteriors.noTools_chance);
 
 		GameObject[] medSpots_dyn = myInteriors.interiorDecorations.medSpots_dyn.ToArray();
-		// This list of medium spots is filled from the tools prefabs, not the medium objects.
-		PlaceOneObjectOnePlace(interiorRepository.interiorDecorationBox.tools, medSpots_dyn, myInteriors.noMediumSizedObjects_chance);
+		PlaceOneObjectOnePlace(interiorRepository.interiorDecorationBox.mediumObjects, medSpots_dyn, myInteriors.noMediumSizedObjects_chance);
 
 		// The interior is hidden once it is decorated, and any decoration placed later still goes
 		// under these hidden spots.

@@ -114,8 +114,9 @@ public class EnvironmentAsset : VariableExtension, IMessageable {
 		}
 
 		if (anim != null){
-			// A maximum of zero or less leaves the Animator at its own speed, and animBaseSpeed
-			// stays 0, which RemoveHighlight then applies on Android or Rift.
+			// A maximum of zero or less leaves the Animator at its own speed, which RemoveHighlight
+			// then restores on Android or Rift.
+			animBaseSpeed = anim.speed;
 			if (animSpeed.maximum > 0) {
 				animBaseSpeed = Random.Range (animSpeed.minimum, animSpeed.maximum);
 				anim.speed = animBaseSpeed;
@@ -378,7 +379,7 @@ public class EnvironmentAsset : VariableExtension, IMessageable {
 		if (!scooting) StartCoroutine(CheckScoot());
 
 		// On Android or Rift the animation pauses while gazed at, and RemoveHighlight restores the
-		// speed rolled in Start.
+		// speed set in Start.
 		if (Application.platform == RuntimePlatform.Android || RiftManager.isOculusRift) {
 			if (anim != null) anim.speed = 0.0F;
 		}

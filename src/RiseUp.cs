@@ -63,7 +63,9 @@ public class RiseUp : VariableExtension {
             drainSound.Play();
         }
 
-        // X and Z come from tempPos as the last rise left them, not from the current transform.
+        // Position is read after the delay, so the lowering starts where the object is.
+        tempPos = this.transform.position;
+
         while (tempPos.y > yPos.minimum)
         {
             tempPos.y -= riseSpeed * Time.deltaTime;

@@ -30,8 +30,8 @@ public class AnimateOrRandomTexture : VariableExtension, IMessageable {
 
 	void Start() {
 		if(OneRandomFrame) {
-			// Chosen once at start. With 4 textures, a value of 0.6 gives index 2.
-			int randomChoice = (int)(UnityEngine.Random.value * (MyTexture.Length));
+			// Chosen once at start, any index from 0 to the last.
+			int randomChoice = UnityEngine.Random.Range(0, MyTexture.Length);
 			MyRenderer.material.mainTexture = MyTexture[randomChoice];
 		}
 		if(OneSpecificFrame) {

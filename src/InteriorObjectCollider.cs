@@ -25,12 +25,13 @@ public class InteriorObjectCollider : MonoBehaviour {
       return;
     }
     if (myParentObject.spawnedOutside) {
-      // Every contact of the first collision replays the sound; madeThud only blocks later
+      // Only the first contact of the first collision plays the sound; madeThud blocks later
       // collisions.
       foreach (ContactPoint contact in collision.contacts) {
         Debug.Log (gameObject.name + " hit the ground.");
         dropSounds.RandomizeClip ();
         madeThud = true;
+        break;
       }
     }
   }

@@ -25,7 +25,7 @@ public class MovementRandom : VariableExtension {
     public void BeginMovement()
     {
         // GenerateTerrain.vertices must be filled before this is called.
-        int ranI = Random.Range(0, GenerateTerrain.vertices.Length - 1);
+        int ranI = Random.Range(0, GenerateTerrain.vertices.Length);
         transform.position = GenerateTerrain.vertices[ranI];
 
         ChangeWaypoint();
@@ -59,7 +59,7 @@ public class MovementRandom : VariableExtension {
 
     void ChangeWaypoint()
     {
-        int ranI = Random.Range(0, GenerateTerrain.vertices.Length - 1);
+        int ranI = Random.Range(0, GenerateTerrain.vertices.Length);
         nextWaypoint = GenerateTerrain.vertices[ranI];
         // Speed is drawn again for each waypoint, anywhere between minimum and maximum inclusive.
         currentSpeed = Random.Range(speedRange.minimum, speedRange.maximum);

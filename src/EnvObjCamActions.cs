@@ -111,7 +111,8 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
   }
 
   /// <summary>
-  /// State moves only off to plantMask to enterInterior or off; goBack exits from any state.
+  /// State moves only off to plantMask to enterInterior or off; goBack exits an entered interior and
+  /// otherwise switches off.
   /// </summary>
   public void OnMessage (MessageDispatcher.Telegram telegram) {
     switch (telegram.playerAction) {
@@ -144,7 +145,7 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
         break;
 
       case ETypes.PlayerAction.goBack:
-        ChangeState (ETypes.EnvObjectCamState.exitInterior);
+        ChangeState (currentState == ETypes.EnvObjectCamState.enterInterior ? ETypes.EnvObjectCamState.exitInterior : ETypes.EnvObjectCamState.off);
         break;
     }
   }
@@ -225,8 +226,8 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
         // Needs camPosInterior, which is cleared on exit.
         TestNearbyCollisions ();
         if (buildSettings.debugTextFile && Application.platform != RuntimePlatform.Android) {
-          // Delayed half a second; interior is read at that time, so an exit within that delay
-          // leaves it null.
+          // Delayed half a second; it reads interiorsParent, which an exit within that delay
+          // leaves set.
           Invoke ("RecordBuildingEntranceForDebug", 0.5f);
         }
         characterController.enabled = true;
@@ -236,7 +237,6 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
         cursorObj.SetActive (false);
         eventManager.eventHandler -= Sensing;
         postProcessingBehavior.enabled = true;
-        // environmentAsset is set only on entry, so goBack before any entry hits a null here.
         environmentAsset.currentlyBeingExplored = false;
         environmentAsset.Deselected ();
 
@@ -317,8 +317,8 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
     hiddenEnvObjTemp = new List<GameObject> ();
 
     // Hides tagged objects within a 5 unit sphere along the camera's forward path from the
-    // interior camera position.
-    RaycastHit[] hits = Physics.SphereCastAll (camPosInterior.position, 5f, transform.forward);
+    // interior camera position, up to nearbyObjectRadius away.
+    RaycastHit[] hits = Physics.SphereCastAll (camPosInterior.position, 5f, transform.forward, nearbyObjectRadius);
 
     for (int i = 0; i < hits.Length; i++) {
       GameObject go = hits[i].collider.gameObject;
@@ -345,7 +345,7 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
   }
 
   void RecordBuildingEntranceForDebug () {
-    string debugText = interior.transform.parent.name + "\n";
+    string debugText = interiorsParent.name + "\n";
     File.AppendAllText ("debug_buildings.txt", debugText);
   }
 
@@ -429,6 +429,11 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
   public IEnumerator Selecting () {
     if (selecting) {
       Debug.Log (lastHighlightedGO + " was already selected! Avoiding duplicate coroutine.");
+      yield break;
+    }
+
+    // Nothing highlighted: nothing to carry out.
+    if (!wasHighlighting) {
       yield break;
     }
 

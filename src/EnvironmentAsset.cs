@@ -114,8 +114,9 @@ public class EnvironmentAsset : VariableExtension, IMessageable {
 		}
 
 		if (anim != null){
-			// A maximum of zero or less leaves the Animator at its own speed, and animBaseSpeed
-			// stays 0, which RemoveHighlight then applies on Android or Rift.
+			// A maximum of zero or less leaves the Animator at its own speed, which RemoveHighlight
+			// then restores on Android or Rift.
+			animBaseSpeed = anim.speed;
 			if (animSpeed.maximum > 0) {
 				animBaseSpeed = Random.Range (animSpeed.minimum, animSpeed.maximum);
 				anim.speed = animBaseSpeed;
@@ -265,8 +266,7 @@ public class EnvironmentAsset : VariableExtension, IMessageable {
 		PlaceOneObjectOnePlace(interiorRepository.interiorDecorationBox.tools, toolSpots_dyn, myInteriors.noTools_chance);
 
 		GameObject[] medSpots_dyn = myInteriors.interiorDecorations.medSpots_dyn.ToArray();
-		// This list of medium spots is filled from the tools prefabs, not the medium objects.
-		PlaceOneObjectOnePlace(interiorRepository.interiorDecorationBox.tools, medSpots_dyn, myInteriors.noMediumSizedObjects_chance);
+		PlaceOneObjectOnePlace(interiorRepository.interiorDecorationBox.mediumObjects, medSpots_dyn, myInteriors.noMediumSizedObjects_chance);
 
 		// The interior is hidden once it is decorated, and any decoration placed later still goes
 		// under these hidden spots.
@@ -379,7 +379,7 @@ public class EnvironmentAsset : VariableExtension, IMessageable {
 		if (!scooting) StartCoroutine(CheckScoot());
 
 		// On Android or Rift the animation pauses while gazed at, and RemoveHighlight restores the
-		// speed rolled in Start.
+		// speed set in Start.
 		if (Application.platform == RuntimePlatform.Android || RiftManager.isOculusRift) {
 			if (anim != null) anim.speed = 0.0F;
 		}
@@ -473,9 +473,7 @@ public class EnvironmentAsset : VariableExtension, IMessageable {
 						Vector2 groundPositionOfEnvObject = new Vector2(transform.position.x, transform.position.z);					
 						Vector2 groundPositionOfPlayer = new Vector2(localPlayer.transform.position.x, localPlayer.transform.position.z);
 
-						// SqrMagnitude is compared with destroyDistFromPlayer unsquared, so the
-						// default 2 means a ground distance under about 1.41 units, not 2.
-						if (Vector2.SqrMagnitude(groundPositionOfEnvObject - groundPositionOfPlayer) < destroyDistFromPlayer)
+						if (Vector2.SqrMagnitude(groundPositionOfEnvObject - groundPositionOfPlayer) < destroyDistFromPlayer * destroyDistFromPlayer)
 						{
 							Debug.Log("Eating " + this.gameObject.name);
 

@@ -165,6 +165,9 @@ public class ObjectTests
 		Assert.True(holder.position.y > y + 0.3f);
 		Play.Hold(KeyCode.RightShift); Play.Wait(0.2f); Play.Release(KeyCode.RightShift);
 		Assert.True(holder.position.y < y + 0.1f);
+		// Z with nothing highlighted carries nothing out.
+		Play.Tap(KeyCode.Z);
+		Assert.True(EnvObjCamActions.playerInsideBuilding);
 
 		GameObject o = GazeInside();
 		Assert.Equal("envMat_highlightSelected", o.GetComponent<MeshRenderer>().materials[0].name);
@@ -197,6 +200,16 @@ public class ObjectTests
 	public void XOrTheExitColliderLeavesAndAllHiddenComesBack()
 	{
 		PlayerScript p = Begin();
+		// goBack, as X sends it inside, from the plant view before any entry: the player's camera comes back.
+		Gaze(p, g => Is(g, "BasicBuilding"));
+		Play.Hold(KeyCode.Z);
+		Play.Wait(0.5f);
+		PlayerScript.ExitInterior();
+		Assert.True(Play.Find<Camera>("PlayerCam").enabled && !Cam.myCam.enabled && !EnvObjCamActions.playerSeeingPlantView);
+		Play.Release(KeyCode.Z);
+		Play.Wait(0.5f);
+		Assert.False(EnvObjCamActions.playerInsideBuilding);
+
 		GameObject b = Enter(p, out GameObject[] visible);
 		Assert.Contains(visible, g => !g.activeSelf);
 		Play.Tap(KeyCode.X);

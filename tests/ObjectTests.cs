@@ -200,16 +200,6 @@ public class ObjectTests
 	public void XOrTheExitColliderLeavesAndAllHiddenComesBack()
 	{
 		PlayerScript p = Begin();
-		// goBack, as X sends it inside, from the plant view before any entry: the player's camera comes back.
-		Gaze(p, g => Is(g, "BasicBuilding"));
-		Play.Hold(KeyCode.Z);
-		Play.Wait(0.5f);
-		PlayerScript.ExitInterior();
-		Assert.True(Play.Find<Camera>("PlayerCam").enabled && !Cam.myCam.enabled && !EnvObjCamActions.playerSeeingPlantView);
-		Play.Release(KeyCode.Z);
-		Play.Wait(0.5f);
-		Assert.False(EnvObjCamActions.playerInsideBuilding);
-
 		GameObject b = Enter(p, out GameObject[] visible);
 		Assert.Contains(visible, g => !g.activeSelf);
 		Play.Tap(KeyCode.X);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Tracks who this player is looking at and who is looking at it, and drives one-way and two-way
-/// gaze effects from those two flags. Only the owning client runs CheckMutual.
+/// gaze effects from them. Only the owning client runs CheckMutual.
 /// </summary>
 public class MutualGaze : VariableExtension
 {
@@ -124,6 +124,13 @@ public class MutualGaze : VariableExtension
             {
                 return;
             }
+        }
+
+        // Turning straight from one player to another ends the gaze on the first, so it drops us
+        // from its gazers and the new gaze is sent as a change.
+        if (lastPlayerGazedUpon != null && lastPlayerGazedUpon != toPlayer)
+        {
+            EndGazing();
         }
 
         myGazee = toPlayer;
@@ -289,7 +296,7 @@ public class MutualGaze : VariableExtension
         {
             case ETypes.GazeState.averted: //we turn to look at someone
 
-                if (gazing && !gazedUpon)
+                if (gazing && !gazerList.Contains(myGazee))
                 {
                     print("Sending my gazee's emotion: " + gazeeEmotion);
                     StartCoroutine(mutualGazeEffects.OneWayGaze(myGazee.transform, gazeeEmotion));
@@ -311,7 +318,7 @@ public class MutualGaze : VariableExtension
                 break;
 
             case ETypes.GazeState.oneWay:
-                if (!gazing && !gazedUpon)
+                if (!gazing)
                 {
                     mutualGazeEffects.EndOneWay();
                     gazeState = ETypes.GazeState.averted;

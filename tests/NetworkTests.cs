@@ -2,6 +2,7 @@
 // child process on the same room server, is player 2. Both run their frames in real time.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -12,50 +13,59 @@ using Xunit;
 public class NetworkTests : IDisposable
 {
 	Process other;
-	string dir;
-	readonly BlockingCollection<string> lines = new BlockingCollection<string>();
+	readonly List<Process> copies = new List<Process>();
+	readonly List<string> dirs = new List<string>();
+	readonly Dictionary<Process, BlockingCollection<string>> output = new Dictionary<Process, BlockingCollection<string>>();
 	readonly ConcurrentQueue<string> errors = new ConcurrentQueue<string>();
 
-	/// <summary>Starts the second copy (Example.dll beside the test's build) in a scratch folder, and waits until its player is seen here.</summary>
-	void StartOther()
+	/// <summary>Starts another copy (Example.dll beside the test's build) in a scratch folder, and waits until its player is seen here;
+	/// the first one started is `other`.</summary>
+	Process StartOther()
 	{
 		string bin = Path.GetDirectoryName(typeof(Game).Assembly.Location);
-		dir = Path.Combine(Path.GetTempPath(), "network-test-" + Environment.ProcessId);
+		string dir = Path.Combine(Path.GetTempPath(), "network-test-" + Environment.ProcessId + "-" + copies.Count);
+		dirs.Add(dir);
 		Directory.CreateDirectory(Path.Combine(dir, "Assets", "Resources"));
 		File.Copy(Path.Combine(bin, "Assets", "Resources", "writing.xml"), Path.Combine(dir, "Assets", "Resources", "writing.xml"), true);
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(bin, "Example.dll"))
 		{ WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
 		info.Environment.Remove("BUILD_SETTINGS");
-		other = Process.Start(info);
-		other.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
-		other.ErrorDataReceived += (s, e) => { if (e.Data != null) errors.Enqueue(e.Data); };
-		other.BeginOutputReadLine();
-		other.BeginErrorReadLine();
+		Process p = Process.Start(info);
+		BlockingCollection<string> lines = output[p] = new BlockingCollection<string>();
+		copies.Add(p);
+		other ??= p;
+		p.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
+		p.ErrorDataReceived += (s, e) => { if (e.Data != null) errors.Enqueue(e.Data); };
+		p.BeginOutputReadLine();
+		p.BeginErrorReadLine();
 		// Its copy here settles once the first streams have come (NetTransformLerp starts from zero).
 		bool shown = false;
-		Assert.True(RunUntil(() => { while (lines.TryTake(out string l)) shown |= l.StartsWith("Instructions shown"); return shown && GameObject.Find("Player2") != null; }, 30));
+		Assert.True(RunUntil(() => { while (lines.TryTake(out string l)) shown |= l.StartsWith("Instructions shown"); return shown && GameObject.Find("Player" + (copies.Count + 1)) != null; }, 30));
 		Run(1);
+		return p;
 	}
 
 	public void Dispose()
 	{
-		if (other != null && !other.HasExited) { other.Kill(); other.WaitForExit(); }
-		if (dir != null) Directory.Delete(dir, true);
+		foreach (Process p in copies)
+			if (!p.HasExited) { p.Kill(); p.WaitForExit(); }
+		foreach (string dir in dirs) Directory.Delete(dir, true);
 	}
 
-	void Send(string command) => other.StandardInput.WriteLine(command);
+	void Send(string command, Process to = null) => (to ?? other).StandardInput.WriteLine(command);
 
-	/// <summary>The second copy's answer to a command, split into words (e.g. state: NAME mood STATE gaze GAZE terrain HASH ...).</summary>
-	string[] Ask(string command, string answer)
+	/// <summary>A copy's answer to a command, split into words (e.g. state: NAME mood STATE gaze GAZE terrain HASH ...).</summary>
+	string[] Ask(string command, string answer, Process to = null)
 	{
+		BlockingCollection<string> lines = output[to ?? other];
 		while (lines.TryTake(out _)) { }
-		Send(command);
+		Send(command, to);
 		string line = null;
 		Assert.True(RunUntil(() => lines.TryTake(out line) && line.StartsWith(answer), 5));
 		return line.Split(' ');
 	}
 
-	string[] OtherState() => Ask("state", "state:");
+	string[] OtherState(Process to = null) => Ask("state", "state:", to);
 
 	static float Turn(float from, float to) => Math.Abs(((to - from) % 360 + 540) % 360 - 180);
 
@@ -182,6 +192,33 @@ public class NetworkTests : IDisposable
 		Play.Release(KeyCode.Z);
 		Assert.Empty(gaze.OPWMO);
 		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.twoWay, 3));
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void WithAThirdPlayerTheGazeFollowsWhoLooksBack()
+	{
+		PlayerScript host = Play.Start();
+		Process p2 = StartOther(), p3 = StartOther();
+		MutualGaze gaze = host.GetComponent<MutualGaze>();
+		Play.Tap(KeyCode.LeftShift);
+		Send("tap LeftShift", p2);
+		Send("tap LeftShift", p3);
+
+		// Player 2 starts out looking at the host. The host turns to player 2 (two-way), then straight on to player 3, who
+		// does not look back: one-way, although player 2 still gazes at the host.
+		Assert.True(RunUntil(() => gaze.gazedUpon, 2));
+		Play.Tap(KeyCode.Equals);
+		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.twoWay, 2));
+		Play.Tap(KeyCode.Equals);
+		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.oneWay, 2));
+		Assert.Equal("Player3", gaze.lastPlayerGazedUpon.name);
+		// Looking up ends it, though player 2 still gazes; looking down again, one-way again.
+		Play.Tap(KeyCode.V);
+		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.averted, 2));
+		Play.Tap(KeyCode.V);
+		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.oneWay, 2));
 		Assert.Empty(EngineHost.Exceptions);
 		Assert.Empty(errors);
 	}

@@ -176,23 +176,23 @@ public class MutualGaze : VariableExtension
 
     public void EndGazedUpon(GameObject formerGazer)
     {
-        // gazedUpon is cleared as soon as any one gazer leaves, even if others are still in
-        // myGazers.
-        if (gazedUpon)
-        {
-            gazedUpon = false;
-            CheckMutual();
-        }
-
-        for (int i = 0; i < myGazers.Length; i++)
+        // The loop runs backwards, so removing an entry shifts none that are still to be checked.
+        for (int i = myGazers.Length - 1; i >= 0; i--)
         {
             if (formerGazer == myGazers[i])
             {
-                // The loop keeps going after RemoveAt, so indices shift; this is only exact when
-                // formerGazer appears once.
                 gazerList.RemoveAt(i);
                 myGazers = gazerList.ToArray();
+                gazerEmotions.RemoveAt(i);
+                myGazerEmotions = gazerEmotions.ToArray();
             }
+        }
+
+        // gazedUpon stays set while any other gazer is still in myGazers.
+        if (gazedUpon)
+        {
+            gazedUpon = myGazers.Length > 0;
+            CheckMutual();
         }
     }
 
@@ -342,7 +342,7 @@ public class MutualGaze : VariableExtension
             // Leaving twoWay goes through EndTwoWay, which also clears all three button flags, so
             // presses never carry over to a later mutual gaze.
             case ETypes.GazeState.twoWay:
-                if (gazing && !gazedUpon)
+                if (gazing && !gazerList.Contains(myGazee))
                 {
                     mutualGazeEffects.EndTwoWay();
                     StartCoroutine(mutualGazeEffects.OneWayGaze(myGazee.transform, gazeeEmotion));

@@ -219,6 +219,18 @@ public class NetworkTests : IDisposable
 		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.averted, 2));
 		Play.Tap(KeyCode.V);
 		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.oneWay, 2));
+
+		// Player 3 turns to player 2, then straight on to the host: two-way. It stays so when player 2 looks up, and
+		// ends when player 3 does.
+		Send("tap Equals", p3);
+		Send("tap Equals", p3);
+		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.twoWay, 3));
+		Send("tap V", p2);
+		Assert.True(RunUntil(() => Word(OtherState(p2), "sees") != "HostPlayer", 3));
+		Run(1);
+		Assert.Equal(ETypes.GazeState.twoWay, gaze.gazeState);
+		Send("tap V", p3);
+		Assert.True(RunUntil(() => gaze.gazeState == ETypes.GazeState.oneWay, 3));
 		Assert.Empty(EngineHost.Exceptions);
 		Assert.Empty(errors);
 	}

@@ -256,10 +256,10 @@ public class MutualGaze : VariableExtension
                     EndGazing();
                 }
             }
-            if (receivedButtonHit)
+            if (receivedButtonHit && myGazee != null)
             {
                 // This forwards the remote press to the gazee's local copy as the other player's
-                // press. It needs myGazee to be set when the button flag arrives.
+                // press. A press whose gazee is not found on this client is not forwarded.
                 myGazee.GetComponent<MutualGaze>().ButtonHit(false);
             }
             myButtonHit = receivedButtonHit;

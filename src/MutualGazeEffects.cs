@@ -65,6 +65,7 @@ public class MutualGazeEffects : VariableExtension
         myActionVisuals.transform.position = betweenPos;
 
         //Fill this with AnimateOrRandomData that corresponds to the passed in emotion
+        myActionAnimation = null;
         for (int i = 0; i< myActionAnimationRepository.AORT.Length; i++)
         {
             if (myActionAnimationRepository.AORT[i].myEmotionState == otherPlayerEmotion)
@@ -76,6 +77,7 @@ public class MutualGazeEffects : VariableExtension
         if (myActionAnimation == null)
         {
             Debug.Log("No OneWayGaze animation match found. Other player's emotion is " + otherPlayerEmotion);
+            yield break;
         }
 
         myActionAnimation.enabled = true;
@@ -101,12 +103,18 @@ public class MutualGazeEffects : VariableExtension
         mutualActionVisuals.transform.position = betweenPos;
 
         //Fill this with AnimateOrRandomData that corresponds to the passed in emotion
+        mutualAnimation = null;
         for (int i = 0; i < mutualAnimationRepository.AORT.Length; i++)
         {
             if (mutualAnimationRepository.AORT[i].myEmotionState == otherPlayerEmotions)
             {
                 mutualAnimation = mutualAnimationRepository.AORT[i];
             }
+        }
+
+        if (mutualAnimation == null)
+        {
+            yield break;
         }
 
         mutualAnimation.enabled = true;
@@ -118,7 +126,10 @@ public class MutualGazeEffects : VariableExtension
     {
         print("End one way!");
 
-        myActionAnimation.enabled = false;
+        if (myActionAnimation != null)
+        {
+            myActionAnimation.enabled = false;
+        }
         myActionRenderer.enabled = false;
         myAudio.Stop();
     }
@@ -127,7 +138,10 @@ public class MutualGazeEffects : VariableExtension
     {
         print("End two way!");
 
-        mutualAnimation.enabled = false;
+        if (mutualAnimation != null)
+        {
+            mutualAnimation.enabled = false;
+        }
         mutualActionRenderer.enabled = false;
         myAudio.Stop();
         mutualGaze.myButtonHit = false;

@@ -43,8 +43,8 @@ public class AnimateModelNetwork : Photon.MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The writer sends only after a change. The reader stores into the field, not through
-	/// AnimName, so no Animator value is set here.
+	/// The writer sends only after a change. The reader sets it through AnimName, so the remote
+	/// copy changes animation too.
 	/// </summary>
 	void OnPhotonSerializeView (PhotonStream stream, PhotonMessageInfo info) {
 		if (stream.isWriting) {
@@ -53,7 +53,7 @@ public class AnimateModelNetwork : Photon.MonoBehaviour {
 				isNewName = false;
 			}
 		} else {
-			animName = (string)stream.ReceiveNext();
+			AnimName = (string)stream.ReceiveNext();
 		}
 	}
 }

@@ -17,12 +17,13 @@ public class NewPlayerCam : MonoBehaviour
         
     }
     /// <summary>
-    /// The half-second wait gives the glimpse object time to exist before it is hidden and resized.
+    /// The half-second wait gives the glimpse object time to exist before it is found, hidden and
+    /// resized.
     /// </summary>
     IEnumerator SetNewPlayerGlimpse()
     {
-        newPlayerGlimpse = GameObject.Find("NewPlayerGlimpse");
         yield return new WaitForSeconds(.5f);
+        newPlayerGlimpse = GameObject.Find("NewPlayerGlimpse");
         Reset();
         yield return null;
     }

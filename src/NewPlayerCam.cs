@@ -32,6 +32,7 @@ public class NewPlayerCam : MonoBehaviour
     {
         newPlayerGlimpse.SetActive(true);
         GetComponent<Camera>().enabled = true;
+        StopAllCoroutines();
         StartCoroutine(StayActive());
     }
 

@@ -44,8 +44,7 @@ public class MirrorMovement : VariableExtension
 
         if (otherObject != null)
         {
-            // OnEnable also subscribes, so starting with otherObject set adds OnUpdate twice and
-            // it then runs twice per tick.
+            // OnEnable also subscribes; UpdateEventManager adds OnUpdate only once.
             StartCoroutine(UpdateEventManager(true));
             updatePosition = true;
             return;
@@ -84,12 +83,12 @@ public class MirrorMovement : VariableExtension
             yield return new WaitForSeconds(0.1f);
         }
         EM = GameObject.Find("GameManager").GetComponent<EventManager>();
-        if (isAdded)
+        if (isAdded && !onUpdateIsAdded)
         {
             EM.eventHandler += OnUpdate;
             onUpdateIsAdded = true;
         }
-        else
+        else if (!isAdded)
         {
             EM.eventHandler -= OnUpdate;
             onUpdateIsAdded = false;

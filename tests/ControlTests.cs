@@ -271,6 +271,11 @@ public class ControlTests
 		// LookAtTarget turns the interior camera's child toward CamMover.
 		Transform child = GameObject.Find("EnvObjCamChild").transform;
 		Assert.True((child.forward - (camMover.position - child.position).normalized).magnitude < 0.01f);
+		// Switched off, RainHolder stays where it is put.
+		Play.Find<MirrorMovement>("RainHolder").enabled = false;
+		rain.position += new Vector3(0, 5, 0);
+		Play.Wait(0.1f);
+		Assert.Equal(camMover.position.y + 5, rain.position.y, 2);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

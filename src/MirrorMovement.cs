@@ -205,9 +205,11 @@ public class MirrorMovement : VariableExtension
 
     void OnDisable()
     {
-        // EM is only set once UpdateEventManager finishes, so disabling before then reaches a null
-        // reference here.
-        EM.eventHandler -= OnUpdate;
+        // EM is only set once UpdateEventManager finishes; before then there is nothing to remove.
+        if (EM != null)
+        {
+            EM.eventHandler -= OnUpdate;
+        }
         onUpdateIsAdded = false;
         StopAllCoroutines();
     }

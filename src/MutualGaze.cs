@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Tracks who this player is looking at and who is looking at it, and drives one-way and two-way
-/// gaze effects from those two flags. Only the owning client runs CheckMutual.
+/// gaze effects from them. Only the owning client runs CheckMutual.
 /// </summary>
 public class MutualGaze : VariableExtension
 {
@@ -126,6 +126,13 @@ public class MutualGaze : VariableExtension
             }
         }
 
+        // Turning straight from one player to another ends the gaze on the first, so it drops us
+        // from its gazers and the new gaze is sent as a change.
+        if (lastPlayerGazedUpon != null && lastPlayerGazedUpon != toPlayer)
+        {
+            EndGazing();
+        }
+
         myGazee = toPlayer;
 
         if (myGazee != null)  //Stops error on player disconnect
@@ -169,23 +176,23 @@ public class MutualGaze : VariableExtension
 
     public void EndGazedUpon(GameObject formerGazer)
     {
-        // gazedUpon is cleared as soon as any one gazer leaves, even if others are still in
-        // myGazers.
-        if (gazedUpon)
-        {
-            gazedUpon = false;
-            CheckMutual();
-        }
-
-        for (int i = 0; i < myGazers.Length; i++)
+        // The loop runs backwards, so removing an entry shifts none that are still to be checked.
+        for (int i = myGazers.Length - 1; i >= 0; i--)
         {
             if (formerGazer == myGazers[i])
             {
-                // The loop keeps going after RemoveAt, so indices shift; this is only exact when
-                // formerGazer appears once.
                 gazerList.RemoveAt(i);
                 myGazers = gazerList.ToArray();
+                gazerEmotions.RemoveAt(i);
+                myGazerEmotions = gazerEmotions.ToArray();
             }
+        }
+
+        // gazedUpon stays set while any other gazer is still in myGazers.
+        if (gazedUpon)
+        {
+            gazedUpon = myGazers.Length > 0;
+            CheckMutual();
         }
     }
 
@@ -249,10 +256,10 @@ public class MutualGaze : VariableExtension
                     EndGazing();
                 }
             }
-            if (receivedButtonHit)
+            if (receivedButtonHit && myGazee != null)
             {
                 // This forwards the remote press to the gazee's local copy as the other player's
-                // press. It needs myGazee to be set when the button flag arrives.
+                // press. A press whose gazee is not found on this client is not forwarded.
                 myGazee.GetComponent<MutualGaze>().ButtonHit(false);
             }
             myButtonHit = receivedButtonHit;
@@ -289,7 +296,7 @@ public class MutualGaze : VariableExtension
         {
             case ETypes.GazeState.averted: //we turn to look at someone
 
-                if (gazing && !gazedUpon)
+                if (gazing && !gazerList.Contains(myGazee))
                 {
                     print("Sending my gazee's emotion: " + gazeeEmotion);
                     StartCoroutine(mutualGazeEffects.OneWayGaze(myGazee.transform, gazeeEmotion));
@@ -311,7 +318,7 @@ public class MutualGaze : VariableExtension
                 break;
 
             case ETypes.GazeState.oneWay:
-                if (!gazing && !gazedUpon)
+                if (!gazing)
                 {
                     mutualGazeEffects.EndOneWay();
                     gazeState = ETypes.GazeState.averted;
@@ -335,7 +342,7 @@ public class MutualGaze : VariableExtension
             // Leaving twoWay goes through EndTwoWay, which also clears all three button flags, so
             // presses never carry over to a later mutual gaze.
             case ETypes.GazeState.twoWay:
-                if (gazing && !gazedUpon)
+                if (gazing && !gazerList.Contains(myGazee))
                 {
                     mutualGazeEffects.EndTwoWay();
                     StartCoroutine(mutualGazeEffects.OneWayGaze(myGazee.transform, gazeeEmotion));

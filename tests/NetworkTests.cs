@@ -25,8 +25,7 @@ public class NetworkTests : IDisposable
 		string bin = Path.GetDirectoryName(typeof(Game).Assembly.Location);
 		string dir = Path.Combine(Path.GetTempPath(), "network-test-" + Environment.ProcessId + "-" + copies.Count);
 		dirs.Add(dir);
-		Directory.CreateDirectory(Path.Combine(dir, "Assets", "Resources"));
-		File.Copy(Path.Combine(bin, "Assets", "Resources", "writing.xml"), Path.Combine(dir, "Assets", "Resources", "writing.xml"), true);
+		Directory.CreateDirectory(dir);
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(bin, "Example.dll"))
 		{ WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
 		info.Environment.Remove("BUILD_SETTINGS");

@@ -12,8 +12,8 @@ using Xunit;
 
 public class NetworkTests : IDisposable
 {
-	Process other;
 	readonly List<Process> copies = new List<Process>();
+	Process other => copies[0];
 	readonly List<string> dirs = new List<string>();
 	readonly Dictionary<Process, BlockingCollection<string>> output = new Dictionary<Process, BlockingCollection<string>>();
 	readonly ConcurrentQueue<string> errors = new ConcurrentQueue<string>();
@@ -32,7 +32,6 @@ public class NetworkTests : IDisposable
 		Process p = Process.Start(info);
 		BlockingCollection<string> lines = output[p] = new BlockingCollection<string>();
 		copies.Add(p);
-		other ??= p;
 		p.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
 		p.ErrorDataReceived += (s, e) => { if (e.Data != null) errors.Enqueue(e.Data); };
 		p.BeginOutputReadLine();

@@ -306,7 +306,7 @@ public class DrawingObserver : VariableExtension
 
         lastDrawing.totalLines = lastDrawing.leftHand.totalLines + lastDrawing.rightHand.totalLines;
         lastDrawing.totalLength = lastDrawing.leftHand.totalLength + lastDrawing.rightHand.totalLength;
-        lastDrawing.aveLineLength = (lastDrawing.totalLength) / (lastDrawing.totalLines);
+        lastDrawing.aveLineLength = lastDrawing.totalLength / lastDrawing.totalLines;
 
         // Left lines come first, then right, in one array for the combined average speed.
         lastDrawing.myLines = new Line[lastDrawing.leftHand.myLines.Length + lastDrawing.rightHand.myLines.Length];
@@ -340,7 +340,7 @@ public class DrawingObserver : VariableExtension
             return;
         }
         // Curviness
-        float curviness = ((float)lastDrawing.distinctDirections / (float)lastDrawing.totalLines);
+        float curviness = (float)lastDrawing.distinctDirections / lastDrawing.totalLines;
         if (curviness<averageCurviness.minimum)
         {
             lastDrawing.curveJudgment = ETypes.GenericJudgment.low;
@@ -463,7 +463,7 @@ public class DrawingObserver : VariableExtension
             aveInts += myInts[i];
         }
         // Averages the counts, for example counts 3, 1 and 2 give 2.
-        return ((float)aveInts / myInts.Length);
+        return aveInts / myInts.Length;
     }
 
 

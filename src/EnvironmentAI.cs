@@ -534,7 +534,7 @@ public class EnvironmentAI : StateMachine, IMessageable
 				// totalTimeBreathCycle is above zero only while a breath cycle is being counted,
 				// so any gap between breaths counts toward the held-breath time that leads to the
 				// hell state.
-				if ((totalTimeBreathCycle) > 0)  // if breath in or out action
+				if (totalTimeBreathCycle > 0)  // if breath in or out action
 				{
 					breathHeldTime = 0;
 				}
@@ -556,7 +556,7 @@ public class EnvironmentAI : StateMachine, IMessageable
 				#region hell
 				// Any new breath activity is enough to leave hell. checkInterestAt is cleared so
 				// that the uninterested window starts fresh on the next tick.
-				if (((totalTimeBreathCycle) > 0))
+				if (totalTimeBreathCycle > 0)
 				{
 					ChangeState(defaultState);
 					checkInterestAt = 0;
@@ -569,7 +569,7 @@ public class EnvironmentAI : StateMachine, IMessageable
 				#region transcendent
 				// holding the xbox360 A or X button keeps transcendence even when breath is held too long
 
-				if ((totalTimeBreathCycle) > 0)  // if breath in or out action
+				if (totalTimeBreathCycle > 0)  // if breath in or out action
 				{
 					breathHeldTime = 0;
 				}

@@ -165,7 +165,7 @@ public class MutualGaze : VariableExtension
 
         // Tells the other player to drop us from its gazer list, so both sides agree the gaze has
         // ended.
-        if ((lastPlayerGazedUpon != null))
+        if (lastPlayerGazedUpon != null)
         {
             lastPlayerGazedUpon.GetComponent<MutualGaze>().EndGazedUpon(gameObject);
         }

@@ -12,7 +12,7 @@ public class State_Overstimulated : State {
 		GameObject[] scatterObjects = GameObject.FindGameObjectsWithTag("envScatter");
 		// Random.Range with int arguments excludes the maximum. With 5 scatter objects, choice is
 		// 0 to 4.
-		int choice = (int)Random.Range(0, scatterObjects.Length);
+		int choice = Random.Range(0, scatterObjects.Length);
 
 		// The same telegram object is sent again, now as a selfDestruct order to that one object.
 		telegram.emotionState = ETypes.EmotionState.selfDestruct;

@@ -388,10 +388,6 @@ public class EnvironmentAI : StateMachine, IMessageable
 				AnalysisFeedback(ETypes.PlayerAnalyses.handsDivergent);
 			}
 		}
-
-        // The array built here is discarded, and no actions are ever added to this list, so the
-        // debug log prints an empty action memory.
-        memory_localPlayerActions.ToArray ();
 	}
 
 

@@ -792,8 +792,6 @@ public class PlayerScript : VariableExtension {
 						headlessAnimate.leftHandClose = false;
 					}
 
-					RightHandGrab.GetComponent<HandScript>();
-
 					if(Input.GetAxis(XBox360.RightTrigger) > 0.5f || Input.GetKey(KeyCode.RightShift) || Input.GetKey(XBox360.RightTriggerButton)){
 						if(!playerAnimate.rightHandClose){
 							environmentAItelegram.playerAction = ETypes.PlayerAction.fistSqueezeRight;

@@ -102,7 +102,7 @@ public class DrawingObserver : VariableExtension
             if (isDrawingRight == true)
             {
                 lastDrawing.rightHand.currentPosition = rightHand.position;
-                HandCheck(ref lastDrawing.rightHand); ;
+                HandCheck(ref lastDrawing.rightHand);
             }
             else EndLine(ref lastDrawing.rightHand);
             yield return new WaitForEndOfFrame();
@@ -161,9 +161,7 @@ public class DrawingObserver : VariableExtension
                 // turn adds to at most one bucket.
                 if (dist < lineMaximum)
                 {
-                    int currentRepetitions = handData.directionRepetitions[i];
-                    currentRepetitions++;
-                    handData.directionRepetitions[i] = currentRepetitions;
+                    handData.directionRepetitions[i]++;
                     foundOldDirection = true;
                     break;
                 }

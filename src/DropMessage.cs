@@ -38,7 +38,6 @@ public class DropMessage : MonoBehaviour {
 
       // Duplicates are avoided by comparing indices, so with two listings the text holds one or
       // two items, never three.
-      bool[] objectSelectList = new bool[xmlImport.listingArray.Length];
       int randomObjectOne = Random.Range (0, xmlImport.listingArray.Length);
       string finalStringToWrite = xmlImport.beginningArray[randomBeginning] + xmlImport.listingArray[randomObjectOne];
 

@@ -345,8 +345,7 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
   }
 
   void RecordBuildingEntranceForDebug () {
-    string debugText = interiorsParent.name + "\n";
-    File.AppendAllText ("debug_buildings.txt", debugText);
+    File.AppendAllText ("debug_buildings.txt", interiorsParent.name + "\n");
   }
 
   // cursor

@@ -185,8 +185,7 @@ public class EnvironmentAsset : VariableExtension, IMessageable {
 
 		/* Special rotation cases. These do coincide with rotation but are not set in the inspector, rather in code in this script*/
 		if (adjustRotationToFaceCenter) {
-			Vector3 targetPosition = new Vector3();
-			targetPosition = new Vector3(GenerateTerrain.centerX, transform.position.y, GenerateTerrain.centerZ);
+			Vector3 targetPosition = new Vector3(GenerateTerrain.centerX, transform.position.y, GenerateTerrain.centerZ);
             // LookAt runs after the random rotation and overrides all of it, keeping only the
             // facing toward the terrain center at this object's height.
             transform.LookAt(targetPosition);

@@ -83,8 +83,7 @@ IEnumerator Debugging(){
 IEnumerator InitializePlace(){
     // Waits for terrain so the hole is placed under the player's centre once the ground exists.
     while (!GenerateTerrain.finishedGenerating){
-        WaitForSeconds wait = new WaitForSeconds(.05f);
-        yield return wait;
+        yield return new WaitForSeconds(.05f);
     }
     originalLocation = GameObject.Find("PlayerCenter").transform.position;
     // Only the height is forced; x and z stay at the player centre so the hole rises beneath the
@@ -151,8 +150,7 @@ IEnumerator RaiseHole(){
 
     // File logging is kept off Android, where the relative path is not writable.
     if (buildSettings.debugTextFile && Application.platform != RuntimePlatform.Android){
-        string contents = "frogHole began raising\n";
-        File.AppendAllText("debug_moods.txt", contents);  
+        File.AppendAllText("debug_moods.txt", "frogHole began raising\n");
     }
     
 	// Rises at riseSpeed units per second until reaching distanceAboveGround; from -10 to 10 at
@@ -168,8 +166,7 @@ IEnumerator RaiseHole(){
 		myAudioSource.Play();
 		StartCoroutine(CheckAnim());
         if (buildSettings.debugTextFile && Application.platform != RuntimePlatform.Android){
-            string contents = "frogHole raised completely\n";
-            File.AppendAllText("debug_moods.txt", contents);    
+            File.AppendAllText("debug_moods.txt", "frogHole raised completely\n");
         }
 	} else{
 		MakeHoleEnterable();
@@ -184,8 +181,7 @@ IEnumerator LowerHole(){
 }
 IEnumerator CheckAnim(){
 	// Enterable state waits for the clip's full length rather than an animation event.
-	float animLength = myClip.length;
-	yield return new WaitForSeconds(animLength);
+	yield return new WaitForSeconds(myClip.length);
 	unPlayed = false;
 	MakeHoleEnterable();
 	yield return null;

@@ -27,7 +27,7 @@ public class LookAtTarget : MonoBehaviour {
 
   void Look () {
     if (myTarget != null) {
-      Vector3 targetPos = new Vector3();
+      Vector3 targetPos;
       if (stableY) {
         targetPos = new Vector3 (myTarget.transform.position.x, transform.position.y, myTarget.transform.position.z);
       } else {

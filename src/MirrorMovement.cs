@@ -65,8 +65,7 @@ public class MirrorMovement : VariableExtension
         // keeps waiting.
         while (GameObject.Find(otherObjectName) == null)
         {
-            WaitForSeconds wait = new WaitForSeconds(0.05f);
-            yield return wait;
+            yield return new WaitForSeconds(0.05f);
         }
 
         otherObject = GameObject.Find(otherObjectName).transform;

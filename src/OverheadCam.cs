@@ -19,8 +19,7 @@ public class OverheadCam : MonoBehaviour {
     {
         while (!GenerateTerrain.finishedGenerating)
         {
-            WaitForSeconds nextWait = new WaitForSeconds(0.05f);
-            yield return nextWait;
+            yield return new WaitForSeconds(0.05f);
         }
 
         Vector3 pos = new Vector3();

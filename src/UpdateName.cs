@@ -22,7 +22,7 @@ public class UpdateName : VariableExtension {
    IEnumerator UpdateMyName() {
       while(_continue) {
          if(sendEnvironmentInfo.isHost){
-            gameObject.name = $"HostPlayer";
+            gameObject.name = "HostPlayer";
          } else {
             gameObject.name = $"Player{PhotonNetwork.player.ID}";
          }

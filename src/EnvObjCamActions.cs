@@ -219,7 +219,7 @@ public class EnvObjCamActions : MonoBehaviour, IMessageable {
         environmentAsset = interiorsParent.GetComponent<EnvironmentAsset> ();
         environmentAsset.currentlyBeingExplored = true;
         currentBuildingTile = environmentAsset.myTileNum;
-        // Needs currentBuildingTile, so it must follow line 260.
+        // Needs currentBuildingTile, so it must follow the line above.
         TurnOffNearbyObjects ();
         currentState = ETypes.EnvObjectCamState.enterInterior;
         randomObjectDistribution.PlaceNewObject (ETypes.EnvObjType.building, ETypes.AddEnvObjBy.increment, 0);

@@ -264,121 +264,121 @@ public class Hallucinations : VariableExtension, IMessageable
                 // chosen.
                 whichHallucination = Random.Range(0, boredAnim.Length);
                 boredAnim[whichHallucination].enabled = true;
-                isAltHallColor(boredAnim[whichHallucination].animationTitle);
+                SetHallMatColor(boredAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.interested:
                 whichHallucination = Random.Range(0, interAnim.Length);
                 interAnim[whichHallucination].enabled = true;
-                isAltHallColor(interAnim[whichHallucination].animationTitle);
+                SetHallMatColor(interAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.overstimulated:
                 whichHallucination = Random.Range(0, overstimAnim.Length);
                 overstimAnim[whichHallucination].enabled = true;
-                isAltHallColor(overstimAnim[whichHallucination].animationTitle);
+                SetHallMatColor(overstimAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.uninterested:
                 whichHallucination = Random.Range(0, uninterAnim.Length);
                 uninterAnim[whichHallucination].enabled = true;
-                isAltHallColor(uninterAnim[whichHallucination].animationTitle);
+                SetHallMatColor(uninterAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.contemplative:
                 whichHallucination = Random.Range(0, contempAnim.Length);
                 contempAnim[whichHallucination].enabled = true;
-                isAltHallColor(contempAnim[whichHallucination].animationTitle);
+                SetHallMatColor(contempAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.transcendent:
                 whichHallucination = Random.Range(0, transcendAnim.Length);
                 transcendAnim[whichHallucination].enabled = true;
-                isAltHallColor(transcendAnim[whichHallucination].animationTitle);
+                SetHallMatColor(transcendAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.hell:
                 whichHallucination = Random.Range(0, hellAnim.Length);
                 hellAnim[whichHallucination].enabled = true;
-                isAltHallColor(hellAnim[whichHallucination].animationTitle);
+                SetHallMatColor(hellAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.baffled:
                 whichHallucination = Random.Range(0, baffledAnim.Length);
                 baffledAnim[whichHallucination].enabled = true;
-                isAltHallColor(baffledAnim[whichHallucination].animationTitle);
+                SetHallMatColor(baffledAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.confused:
                 whichHallucination = Random.Range(0, confusedAnim.Length);
                 confusedAnim[whichHallucination].enabled = true;
-                isAltHallColor(confusedAnim[whichHallucination].animationTitle);
+                SetHallMatColor(confusedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.curious:
                 whichHallucination = Random.Range(0, curiousAnim.Length);
                 curiousAnim[whichHallucination].enabled = true;
-                isAltHallColor(curiousAnim[whichHallucination].animationTitle);
+                SetHallMatColor(curiousAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.delighted:
                 whichHallucination = Random.Range(0, delightedAnim.Length);
                 delightedAnim[whichHallucination].enabled = true;
-                isAltHallColor(delightedAnim[whichHallucination].animationTitle);
+                SetHallMatColor(delightedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.fulfilled:
                 whichHallucination = Random.Range(0, fulfilledAnim.Length);
                 fulfilledAnim[whichHallucination].enabled = true;
-                isAltHallColor(fulfilledAnim[whichHallucination].animationTitle);
+                SetHallMatColor(fulfilledAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.hypnotized:
                 whichHallucination = Random.Range(0, hypnotizedAnim.Length);
                 hypnotizedAnim[whichHallucination].enabled = true;
-                isAltHallColor(hypnotizedAnim[whichHallucination].animationTitle);
+                SetHallMatColor(hypnotizedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.impatient:
                 whichHallucination = Random.Range(0, impatientAnim.Length);
                 impatientAnim[whichHallucination].enabled = true;
-                isAltHallColor(impatientAnim[whichHallucination].animationTitle);
+                SetHallMatColor(impatientAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.intrigued:
                 whichHallucination = Random.Range(0, intriguedAnim.Length);
                 intriguedAnim[whichHallucination].enabled = true;
-                isAltHallColor(intriguedAnim[whichHallucination].animationTitle);
+                SetHallMatColor(intriguedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.itchy:
                 whichHallucination = Random.Range(0, itchyAnim.Length);
                 itchyAnim[whichHallucination].enabled = true;
-                isAltHallColor(itchyAnim[whichHallucination].animationTitle);
+                SetHallMatColor(itchyAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.mesmerized:
                 whichHallucination = Random.Range(0, mesmerizedAnim.Length);
                 mesmerizedAnim[whichHallucination].enabled = true;
-                isAltHallColor(mesmerizedAnim[whichHallucination].animationTitle);
+                SetHallMatColor(mesmerizedAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.mindful:
                 whichHallucination = Random.Range(0, mindfulAnim.Length);
                 mindfulAnim[whichHallucination].enabled = true;
-                isAltHallColor(mindfulAnim[whichHallucination].animationTitle);
+                SetHallMatColor(mindfulAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.rapt:
                 whichHallucination = Random.Range(0, raptAnim.Length);
                 raptAnim[whichHallucination].enabled = true;
-                isAltHallColor(raptAnim[whichHallucination].animationTitle);
+                SetHallMatColor(raptAnim[whichHallucination].animationTitle);
                 break;
 
             case ETypes.EmotionState.tenderness:
                 whichHallucination = Random.Range(0, tendernessAnim.Length);
                 tendernessAnim[whichHallucination].enabled = true;
-                isAltHallColor(tendernessAnim[whichHallucination].animationTitle);
+                SetHallMatColor(tendernessAnim[whichHallucination].animationTitle);
                 break;
         }
 
@@ -389,7 +389,7 @@ public class Hallucinations : VariableExtension, IMessageable
             case ETypes.GeneralMessage.newPlayer:
                 whichHallucination = Random.Range(0, newPlayerAnim.Length);
                 newPlayerAnim[whichHallucination].enabled = true;
-                isAltHallColor(newPlayerAnim[whichHallucination].animationTitle);
+                SetHallMatColor(newPlayerAnim[whichHallucination].animationTitle);
                 break;
         }
 
@@ -437,7 +437,7 @@ public class Hallucinations : VariableExtension, IMessageable
     /// Sets the shared material to the alternate color when the title is listed in altColorHalls,
     /// otherwise to the default; this changes every renderer that shares hallMat.
     /// </summary>
-    void isAltHallColor(string myAnim)
+    void SetHallMatColor(string myAnim)
     {
         hallMat.color = defaultHallMatColor;
         for (int i = 0; i < altColorHalls.Length; i++)

@@ -12,9 +12,9 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1, Dictionary<T2, T3>>
          get {
              if (!ContainsKey(key))
                  Add(key, new Dictionary<T2, T3>());
-             Dictionary<T2, T3> list;
-             TryGetValue(key, out list);
-             return list;
+             Dictionary<T2, T3> inner;
+             TryGetValue(key, out inner);
+             return inner;
          }
      }
 
@@ -23,12 +23,12 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1, Dictionary<T2, T3>>
      /// </summary>
      public bool ContainsKey(T1 key1, T2 key2)
      {
-         Dictionary<T2, T3> list;
-         TryGetValue(key1, out list);
+         Dictionary<T2, T3> inner;
+         TryGetValue(key1, out inner);
 
-         if (list == null)
+         if (inner == null)
              return false;
 
-         return list.ContainsKey(key2);
+         return inner.ContainsKey(key2);
      }
 }

@@ -255,7 +255,7 @@ public class Hallucinations : VariableExtension, IMessageable
         myParent.transform.parent = spots[whichSpot].transform;
         myParent.transform.localPosition = Vector3.zero;
         myParent.transform.localEulerAngles = Vector3.zero;
-        myParent.transform.localScale = new Vector3(1, 1, 1);
+        myParent.transform.localScale = Vector3.one;
         myParent.transform.parent = GameObject.Find("ProceduralGrid").transform;
         switch (eState)
         {

@@ -1,4 +1,4 @@
-// Jobs 8, 9, 11 and 12: the other controls, writing, restart and the small parts.
+// The other controls, writing, restart and the small parts.
 using System;
 using System.IO;
 using System.Linq;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 4: a closed hand moving draws; two seconds after letting go EnvironmentAI picks a drawing emotion and DrawingFeedback shows the judgments.
+// Drawing: a closed hand moving draws; two seconds after letting go EnvironmentAI picks a drawing emotion and DrawingFeedback shows the judgments.
 // Left hand (WASD) moves 1/12 a frame, right hand (J/L/I/K) 1/24, both inside a 1 x 1 square around their start.
 public class DrawingTests
 {

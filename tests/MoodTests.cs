@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 2 and 3: body actions from PlayerScript's keys reach EnvironmentAI, which changes mood; each State runs its effects.
+// Body actions from PlayerScript's keys reach EnvironmentAI, which changes mood; each State runs its effects.
 public class MoodTests
 {
 	const string Log = "debug_moods.txt";

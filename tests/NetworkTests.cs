@@ -1,4 +1,4 @@
-// Job 7, two players: the test process is the host (player 1) and a second copy of the program, run as a
+// Two players: the test process is the host (player 1) and a second copy of the program, run as a
 // child process on the same room server, is player 2. Both run their frames in real time.
 using System;
 using System.Collections.Concurrent;

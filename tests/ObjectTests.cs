@@ -1,4 +1,4 @@
-// Jobs 5, 6 and 10: environment objects, buildings and their interiors, exhibition mode.
+// Environment objects, buildings and their interiors, exhibition mode.
 using System;
 using System.IO;
 using System.Linq;
